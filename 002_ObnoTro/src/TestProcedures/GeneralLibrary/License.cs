@@ -1,0 +1,6 @@
+namespace GeneralLibrary
+{
+    class License
+    {
+    }
+}

@@ -1,0 +1,592 @@
+using System;
+using System.Linq;
+using generalTools;
+
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+using PdfSharp;
+using Microsoft.Win32;
+using System.IO.Compression;
+namespace LocalLibrary
+{
+    public partial class Reporting
+    {
+        #region A4 pdf
+
+        private void DrawFooterWithLine(ref ap a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+            a.e.Graphics.DrawLine(pen, 0, 1045, 900, 1045);
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+        private void DrawFooter(ref aq a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawFooter(ref ar a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawFooterWithLine(ref at a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+            a.e.Graphics.DrawLine(pen, 0, 1045, 900, 1045);
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawFooter(ref au a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawFooter(ref av a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawFooter(ref aw a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+        }
+
+        private void DrawLowFooter(ref ax a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+        private void DrawLowFooter(ref ay a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+
+        private void DrawLowFooter(ref az a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+
+        private void DrawSideMark(ref ba a)
+        {
+            try
+            {
+                Font font8 = new Font("Courier New", 6);
+                SolidBrush blackBrush = new SolidBrush(Color.Black);
+
+                float top = 620;
+                string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+
+                waterMark = waterMark.Replace(" ", "");
+
+                int length = waterMark.Length;
+
+                for (int i = 0; i < length; i++)
+                {
+                    if (waterMark[i] == '&')
+                    {
+                        top = top + 9;
+                        blackBrush = new SolidBrush(Color.White);
+                    }
+                    else
+                    {
+                        top = top + 7;
+                        blackBrush = new SolidBrush(Color.Black);
+                    }
+
+                    a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                }
+            }
+            catch (Exception) { };
+        }
+        private void DrawSideMark(ref bb a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+
+            float top = 620;
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = new SolidBrush(Color.White);
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = new SolidBrush(Color.Black);
+                }
+
+                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+            }
+        }
+
+        private void DrawSideMark(ref bc a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+
+            float top = 620;
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = new SolidBrush(Color.White);
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = new SolidBrush(Color.Black);
+                }
+
+                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+            }
+        }
+
+        private void DrawSignatureLines(ref bc a, ref bd pdf)
+        {
+
+            a.e.Graphics.DrawString("Entregue", pdf.font8, pdf.blackBrush, new PointF(185, 1030));
+            a.e.Graphics.DrawString("Recebido", pdf.font8, pdf.blackBrush, new PointF(608, 1030));
+
+            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(145, 1015));
+            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(562, 1015));
+        }
+        private void DrawCompanyFooter(ref bc a)
+        {
+            Font wmF8 = new Font("Courier New", 6);
+            SolidBrush wmBlackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+            a.e.Graphics.DrawString(WaterMarkProcessingPdf(ref a), wmF8, wmBlackBrush, new PointF(20, 1075));
+
+
+        }
+        private string WaterMarkProcessingPdf(ref bc a)
+        {
+            try
+            {
+                string waterMark = "";
+
+                string[] comaniInfo = new string[] { Prt.Get_String("CompanyName"), Prt.Get_String("Nuit"), Prt.Get_String("Tel"), Prt.Get_String("Address"), Prt.Get_String("Email") };
+
+                if (!string.IsNullOrWhiteSpace(comaniInfo[1])) { comaniInfo[1] = "NUIT: " + comaniInfo[1]; }
+                if (!string.IsNullOrWhiteSpace(comaniInfo[2])) comaniInfo[2] = "Tel: " + comaniInfo[2];
+                if (!string.IsNullOrWhiteSpace(comaniInfo[3])) comaniInfo[3] = "Address: " + comaniInfo[3];
+                if (!string.IsNullOrWhiteSpace(comaniInfo[4])) comaniInfo[4] = "Email: " + comaniInfo[4];
+
+                foreach (string cc in comaniInfo)
+                {
+                    if (!string.IsNullOrWhiteSpace(cc))
+                        waterMark += "    " + cc;
+                }
+                return waterMark;
+            }
+            catch (Exception) { return ""; }
+
+
+        }
+
+        private void DrawLowFooter(ref be a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+
+        private void DrawLowFooter(ref bf a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+        private void DrawSideMark(ref bg a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+
+            float top = 620;
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = new SolidBrush(Color.White);
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = new SolidBrush(Color.Black);
+                }
+
+                a.graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+            }
+
+        }
+
+        private void DrawSideMark(ref bh a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            float top = 620;
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = new SolidBrush(Color.White);
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = new SolidBrush(Color.Black);
+                }
+
+                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+            }
+        }
+
+        private void DrawSideMark(ref bi a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            float top = 620;
+
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = new SolidBrush(Color.White);
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = new SolidBrush(Color.Black);
+                }
+
+                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+            }
+        }
+
+        private void DrawSignatureLines(ref bi a, ref bj pdf)
+        {
+
+            a.e.Graphics.DrawString("Entregue", pdf.font8, pdf.blackBrush, new PointF(185, 1030));
+            a.e.Graphics.DrawString("Recebido", pdf.font8, pdf.blackBrush, new PointF(608, 1030));
+
+            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(145, 1015));
+            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(562, 1015));
+        }
+        private void DrawWaterMark2Footer(ref bi a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+            a.e.Graphics.DrawString(WaterMark2(), font8, blackBrush, new PointF(10, 1075));
+
+
+        }
+        private void DrawLowFooter(ref bk a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+
+        private void DrawLowFooter(ref bl a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+        private void DrawLowFooter(ref bm a)
+        {
+            Font font8 = new Font("Courier New", 6);
+            SolidBrush blackBrush = new SolidBrush(Color.Black);
+            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+        }
+
+        private void DrawSideMark(ref bn a)
+        {
+            PdfSharp.Drawing.XFont font8;
+            PdfSharp.Drawing.XSolidBrush blackBrush;
+
+            font8 = new PdfSharp.Drawing.XFont("Courier New", 6);
+            blackBrush = PdfSharp.Drawing.XBrushes.Black;
+
+            float top = 620;
+
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            waterMark = waterMark.Replace(" ", "");
+
+            int length = waterMark.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                if (waterMark[i] == '&')
+                {
+                    top = top + 9;
+                    blackBrush = PdfSharp.Drawing.XBrushes.White;
+                }
+                else
+                {
+                    top = top + 7;
+                    blackBrush = PdfSharp.Drawing.XBrushes.Black;
+                }
+
+                a.gfx.DrawString(waterMark[i].ToString(), font8, blackBrush, new PdfSharp.Drawing.XPoint(3, top));
+
+            }
+        }
+
+        private void DrawWaterMark2Footer(ref bn a)
+        {
+            PdfSharp.Drawing.XFont font8;
+            PdfSharp.Drawing.XSolidBrush blackBrush;
+            Pen pen;
+
+            font8 = new PdfSharp.Drawing.XFont("Courier New", 6);
+            blackBrush = PdfSharp.Drawing.XBrushes.Black;
+            pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+
+
+            a.gfx.DrawString(WaterMark2(), font8, blackBrush, new PdfSharp.Drawing.XPoint(10, 1075));
+
+        }
+
+        #endregion
+
+        #region Thermal
+
+        private void SuperReport(string invoiceNumber, decimal totalPrice, string tax, int totalItemsQuantity, string[] companyInformation)
+        {
+            PrintDocument p = new PrintDocument();
+            p.PrintPage += delegate(object sender, PrintPageEventArgs e)
+            { 
+                try
+                {
+                    Sale.LoadByInvoice(invoiceNumber);
+
+                    string taxType = Sale.data[0];
+                    string taxValue = Sale.data[1];
+
+                    string TX01 = LTool.TaxProcess(totalPrice, taxType, taxValue)[0];
+                    string TX02 = LTool.TaxProcess(totalPrice, taxType, taxValue)[1];
+                    string TX03 = LTool.TaxProcess(totalPrice, taxType, taxValue)[2];
+                    string TX04 = LTool.TaxProcess(totalPrice, taxType, taxValue)[3];
+
+                    if (TX01 == "-") TX01 = "";
+                    else TX01 = "\n\nIVA " + tax + "                   " + TX01;
+
+                    if (TX03 == "-") TX03 = "";
+                    else TX03 = "\n\nDESC " + TX02 + "             " + TX03;
+
+
+
+                    Invoice = CompanyInfoProcess() + "\n" +
+                                 Tool.CurrentDate() + "   " + Tool.CurrentTime() + "\n" +
+                                "-----------------------------------------------------\n\n" +
+                                "LISTA DE ITENS\n\n" + Invoice +
+                                "\n\n" + "QT TOTAL    " + totalItemsQuantity.ToString(Tool.Q) + "  itens" + "\n\n" +
+                                "VALOR TOTAL      " + totalPrice.ToString(LTool.QuerencyR) + TX01 + TX03 + "\n\n" +
+                                "VALOR LÍQUIDO     " + TX04 + "\n\n" + "-----------------------------------------------------\n" + "OBRIGADO PELA PREFERÊNCIA\n\n";
+
+                    Font font7 = new Font("Arial", 7);
+
+                    Font font2 = new Font("Arial", 6);
+                    SolidBrush brush = new SolidBrush(Color.Black);
+                    try { e.Graphics.DrawImage(Image.FromFile("logo.png"), 1, 5, 150, 70); }
+                    catch (Exception imageError) { fx = imageError.ToString(); }
+                    e.Graphics.DrawString(Invoice, font7, brush, 0.0f, 120);
+                    DevLoge();
+
+                    Sale.Reset();
+
+                    void DevLoge()
+                    {
+                        e.Graphics.DrawString(system.PosWare.ToString(), font2, brush, new PointF(2, 1049));
+                        e.Graphics.DrawString(system.SolmeRo.ToString(), font2, brush, new PointF(40, 1049));
+                        e.Graphics.DrawString(Prt2.Get_String(system.SoftwareWebsite), font2, brush, new PointF(80, 1049));
+                        e.Graphics.DrawString(".", font2, brush, new PointF(1, 1100));
+                    }
+                }
+                catch (Exception ex)
+                { fx = fx + "\n\n" + ex.ToString(); }
+          
+            };
+            System.Windows.Forms.PrintPreviewDialog preview = new System.Windows.Forms.PrintPreviewDialog();
+            preview.Document = p;
+            preview.ShowDialog();
+
+            string CompanyInfoProcess()
+            {
+                try
+                {
+                    string waterMark = "";
+
+                    string[] comaniInfo = companyInformation;
+
+                    if (!string.IsNullOrWhiteSpace(comaniInfo[2])) comaniInfo[2] = "\nTel: " + comaniInfo[2];
+                    if (!string.IsNullOrWhiteSpace(comaniInfo[3])) comaniInfo[3] = "\nEnder: " + (comaniInfo[3].Length >= 20 ? comaniInfo[3].Insert(20, "\n") : comaniInfo[3]);
+                    if (!string.IsNullOrWhiteSpace(comaniInfo[4])) comaniInfo[4] = "\nEmail: " + comaniInfo[4];
+
+                    foreach (string cc in comaniInfo)
+                    {
+                        if (!string.IsNullOrWhiteSpace(cc))
+                            waterMark += "    " + cc;
+                    }
+                    return waterMark;
+                }
+                catch (Exception) { return ""; }
+
+
+            }
+        }
+        #endregion
+
+        #region Comparison
+
+        private PrintPageEventHandler SalesComparisonPage(string[] data1, string[] data2, string[] variances)
+        {
+            return delegate(object sender, PrintPageEventArgs e)
+            {
+                try
+                {
+                    e.HasMorePages = false;
+
+                    SolidBrush blackBrush = new SolidBrush(Color.Black);
+                    Font font12 = new Font("Courier New", 12, FontStyle.Regular);
+
+                    try { e.Graphics.DrawImage(Image.FromFile("logo.png"), 300, 5, 250, 100); }
+                    catch (Exception) { }
+
+                    string period1 = data1[0];
+                    if (period1.Contains("\\") || period1.Contains("/")) period1 = Tool.StringMonthDate(period1);
+                    else period1 = period1 + "/" + Prt2.Get_String(key.FinancialYear);
+
+                    string period2 = data2[0];
+                    if (period2.Contains("\\") || period2.Contains("/")) period2 = Tool.StringMonthDate(period2);
+                    else period2 = period2 + "/" + Prt2.Get_String(key.FinancialYear);
+
+                    e.Graphics.DrawString(Prt2.Get_String(key.ReportType), font12, blackBrush, new PointF(50, 110));
+                    e.Graphics.DrawString(period1 + "  VS  " + period2, font12, blackBrush, new PointF(50, 128));
+
+                    DrawSection("==SALES 1 RESULTS==", data1, 250, 4, true);
+                    DrawSection("==SALES 2 RESULTS==", data2, 500, 4, true);
+                    DrawSection("==VARIANCES==", variances, 750, 3, false);
+
+                    DrawFooter();
+
+                    void DrawSection(string title, string[] lines, int sectionTop, int separatorAfter, bool splitIndicators)
+                    {
+                        int y = sectionTop;
+                        float x = 50;
+                        int row = 1;
+
+                        e.Graphics.DrawString(title, font12, blackBrush, new PointF(x, y));
+
+                        foreach (string line in lines)
+                        {
+                            if (string.IsNullOrWhiteSpace(line)) continue;
+
+                            if (splitIndicators && line.Contains("INDICATORS"))
+                            {
+                                x = 500;
+                                y = sectionTop;
+                            }
+                            else y += 30;
+
+                            e.Graphics.DrawString(line, font12, blackBrush, new PointF(x, y));
+
+                            if (row++ == separatorAfter)
+                            {
+                                y += 18;
+                                e.Graphics.DrawString("----------------------------------------------------------------------------", font12, blackBrush, new PointF(30, y));
+                            }
+                        }
+                    }
+
+                    void DrawFooter()
+                    {
+                        Font font8 = new Font("Courier New", 6);
+                        SolidBrush footerBrush = new SolidBrush(Color.Black);
+                        Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
+                        e.Graphics.DrawString(WaterMarkProcessing(), font8, footerBrush, new PointF(20, 1060));
+                    }
+                }
+                catch (Exception) { }
+            };
+        }
+
+        #endregion
+    }
+}
