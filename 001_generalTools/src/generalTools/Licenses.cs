@@ -201,7 +201,10 @@ namespace generalTools
             try
             {
                 if (!keyFile.EndsWith(".key"))
+                {
                     sx = "invalid key";
+                    return false;
+                }
 
                 if (string.IsNullOrWhiteSpace(keyFile))
                 {

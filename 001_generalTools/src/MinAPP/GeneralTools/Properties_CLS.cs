@@ -31,7 +31,7 @@ namespace generalTools
         {
             try
             {
-                var info = new FileInfo("prt.db");
+                var info = new FileInfo("Prt.db");
                 if (info.Exists && info.Length > 0)
                 {
                     return true;
