@@ -20,7 +20,7 @@ namespace Tests
             Directory.CreateDirectory(Folder);
             Directory.SetCurrentDirectory(Folder);
             // Licences live in the user's local application data: point it here, where none is installed.
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Folder, "data"));
         }
 
         public virtual void Dispose()
