@@ -14,89 +14,71 @@ namespace LocalLibrary
     {
         #region A4 pdf
 
-        private void DrawFooterWithLine(ref ap a)
+        private void foot(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
 
-            a.e.Graphics.DrawLine(pen, 0, 1045, 900, 1045);
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawLine(pen, 0, 1045, 900, 1045);
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
-        private void DrawFooter(ref aq a)
+        private void Footer(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
 
-        private void DrawFooter(ref ar a)
+        private void Stock3(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
 
-        private void DrawFooterWithLine(ref at a)
+        private void PrintSallerInformation(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-
-            a.e.Graphics.DrawLine(pen, 0, 1045, 900, 1045);
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
 
-        private void DrawFooter(ref au a)
+        private void FinishBarcodesAutoPage(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
 
-        private void DrawFooter(ref av a)
+        private void FinishBarcodesManualPage(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
         }
 
-        private void DrawFooter(ref aw a)
+        private void FinishSalesShortReportPage(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1060));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
         }
-
-        private void DrawLowFooter(ref ax a)
+        private void FinishSalesFullReportPage(PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
-        private void DrawLowFooter(ref ay a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
+            e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
         }
 
-        private void DrawLowFooter(ref az a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
-
-        private void DrawSideMark(ref ba a)
+        private void Print_Footer(ref PrintPageEventArgs e)
         {
             try
             {
@@ -104,7 +86,7 @@ namespace LocalLibrary
                 SolidBrush blackBrush = new SolidBrush(Color.Black);
 
                 float top = 620;
-                string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+                string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
 
                 waterMark = waterMark.Replace(" ", "");
 
@@ -123,19 +105,19 @@ namespace LocalLibrary
                         blackBrush = new SolidBrush(Color.Black);
                     }
 
-                    a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                    e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
                 }
             }
             catch (Exception) { };
         }
-        private void DrawSideMark(ref bb a)
+        private void End(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
 
             float top = 620;
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -153,18 +135,18 @@ namespace LocalLibrary
                     blackBrush = new SolidBrush(Color.Black);
                 }
 
-                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
             }
         }
 
-        private void DrawSideMark(ref bc a)
+        private void WebSite(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
 
             float top = 620;
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -182,30 +164,29 @@ namespace LocalLibrary
                     blackBrush = new SolidBrush(Color.Black);
                 }
 
-                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
             }
         }
 
-        private void DrawSignatureLines(ref bc a, ref bd pdf)
+        private void SignBox(ref PrintPageEventArgs e, ref Font font8, ref SolidBrush blackBrush)
         {
 
-            a.e.Graphics.DrawString("Entregue", pdf.font8, pdf.blackBrush, new PointF(185, 1030));
-            a.e.Graphics.DrawString("Recebido", pdf.font8, pdf.blackBrush, new PointF(608, 1030));
+            e.Graphics.DrawString("Entregue", font8, blackBrush, new PointF(185, 1030));
+            e.Graphics.DrawString("Recebido", font8, blackBrush, new PointF(608, 1030));
 
-            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(145, 1015));
-            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(562, 1015));
+            e.Graphics.DrawString("---------------------------", font8, blackBrush, new PointF(145, 1015));
+            e.Graphics.DrawString("---------------------------", font8, blackBrush, new PointF(562, 1015));
         }
-        private void DrawCompanyFooter(ref bc a)
+        private void Footer(ref PrintPageEventArgs e, ref SolidBrush wmBlackBrush)
         {
             Font wmF8 = new Font("Courier New", 6);
-            SolidBrush wmBlackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
 
-            a.e.Graphics.DrawString(WaterMarkProcessingPdf(ref a), wmF8, wmBlackBrush, new PointF(20, 1075));
+            e.Graphics.DrawString(WaterMarkProcessingPdf(), wmF8, wmBlackBrush, new PointF(20, 1075));
 
 
         }
-        private string WaterMarkProcessingPdf(ref bc a)
+        private string WaterMarkProcessingPdf()
         {
             try
             {
@@ -230,30 +211,14 @@ namespace LocalLibrary
 
         }
 
-        private void DrawLowFooter(ref be a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
-
-        private void DrawLowFooter(ref bf a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
-        private void DrawSideMark(ref bg a)
+        private void DrawPageEnd(ref Graphics graphics)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
 
             float top = 620;
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -271,18 +236,18 @@ namespace LocalLibrary
                     blackBrush = new SolidBrush(Color.Black);
                 }
 
-                a.graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
             }
 
         }
 
-        private void DrawSideMark(ref bh a)
+        private void DrawPageEnd(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             float top = 620;
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -300,18 +265,18 @@ namespace LocalLibrary
                     blackBrush = new SolidBrush(Color.Black);
                 }
 
-                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
             }
         }
 
-        private void DrawSideMark(ref bi a)
+        private void PrintStore(ref PrintPageEventArgs e)
         {
             Font font8 = new Font("Courier New", 6);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             float top = 620;
 
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -329,53 +294,29 @@ namespace LocalLibrary
                     blackBrush = new SolidBrush(Color.Black);
                 }
 
-                a.e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
+                e.Graphics.DrawString(waterMark[i].ToString(), font8, blackBrush, new PointF(3, top));
             }
         }
 
-        private void DrawSignatureLines(ref bi a, ref bj pdf)
+        private void PrintFooter(ref PrintPageEventArgs e, ref Font font8, ref SolidBrush blackBrush)
         {
 
-            a.e.Graphics.DrawString("Entregue", pdf.font8, pdf.blackBrush, new PointF(185, 1030));
-            a.e.Graphics.DrawString("Recebido", pdf.font8, pdf.blackBrush, new PointF(608, 1030));
+            e.Graphics.DrawString("Entregue", font8, blackBrush, new PointF(185, 1030));
+            e.Graphics.DrawString("Recebido", font8, blackBrush, new PointF(608, 1030));
 
-            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(145, 1015));
-            a.e.Graphics.DrawString("---------------------------", pdf.font8, pdf.blackBrush, new PointF(562, 1015));
+            e.Graphics.DrawString("---------------------------", font8, blackBrush, new PointF(145, 1015));
+            e.Graphics.DrawString("---------------------------", font8, blackBrush, new PointF(562, 1015));
         }
-        private void DrawWaterMark2Footer(ref bi a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-
-            a.e.Graphics.DrawString(WaterMark2(), font8, blackBrush, new PointF(10, 1075));
-
-
-        }
-        private void DrawLowFooter(ref bk a)
+        private void PrintOtherFooter(ref PrintPageEventArgs e, ref SolidBrush blackBrush)
         {
             Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
 
-        private void DrawLowFooter(ref bl a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
-        private void DrawLowFooter(ref bm a)
-        {
-            Font font8 = new Font("Courier New", 6);
-            SolidBrush blackBrush = new SolidBrush(Color.Black);
-            Pen pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
-            a.e.Graphics.DrawString(WaterMarkProcessing(), font8, blackBrush, new PointF(20, 1050));
-        }
+            e.Graphics.DrawString(WaterMark2(), font8, blackBrush, new PointF(10, 1075));
 
-        private void DrawSideMark(ref bn a)
+
+        }
+        private void DrawSideMark(ref PdfSharp.Drawing.XGraphics gfx)
         {
             PdfSharp.Drawing.XFont font8;
             PdfSharp.Drawing.XSolidBrush blackBrush;
@@ -385,7 +326,7 @@ namespace LocalLibrary
 
             float top = 620;
 
-            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt2.Get_String("SoftwareHelpLine") + "&" + Prt2.Get_String("SoftwareEmail");
+            string waterMark = Prt.Get_String("SoftwareCompany") + "&" + Prt.Get_String("SoftwareName") + "&" + Prt.Get_String("SoftwareHelpLine") + "&" + Prt.Get_String("SoftwareEmail");
             waterMark = waterMark.Replace(" ", "");
 
             int length = waterMark.Length;
@@ -403,12 +344,12 @@ namespace LocalLibrary
                     blackBrush = PdfSharp.Drawing.XBrushes.Black;
                 }
 
-                a.gfx.DrawString(waterMark[i].ToString(), font8, blackBrush, new PdfSharp.Drawing.XPoint(3, top));
+                gfx.DrawString(waterMark[i].ToString(), font8, blackBrush, new PdfSharp.Drawing.XPoint(3, top));
 
             }
         }
 
-        private void DrawWaterMark2Footer(ref bn a)
+        private void DrawProformaFooter(ref PdfSharp.Drawing.XGraphics gfx)
         {
             PdfSharp.Drawing.XFont font8;
             PdfSharp.Drawing.XSolidBrush blackBrush;
@@ -419,7 +360,7 @@ namespace LocalLibrary
             pen = new Pen(Color.Black, float.Parse("0.5".Replace(LTool.o, LTool.r)));
 
 
-            a.gfx.DrawString(WaterMark2(), font8, blackBrush, new PdfSharp.Drawing.XPoint(10, 1075));
+            gfx.DrawString(WaterMark2(), font8, blackBrush, new PdfSharp.Drawing.XPoint(10, 1075));
 
         }
 
@@ -475,7 +416,7 @@ namespace LocalLibrary
                     {
                         e.Graphics.DrawString(system.PosWare.ToString(), font2, brush, new PointF(2, 1049));
                         e.Graphics.DrawString(system.SolmeRo.ToString(), font2, brush, new PointF(40, 1049));
-                        e.Graphics.DrawString(Prt2.Get_String(system.SoftwareWebsite), font2, brush, new PointF(80, 1049));
+                        e.Graphics.DrawString(Prt.Get_String(system.SoftwareWebsite), font2, brush, new PointF(80, 1049));
                         e.Graphics.DrawString(".", font2, brush, new PointF(1, 1100));
                     }
                 }

@@ -4,16 +4,10 @@ using System.Drawing.Printing;
 using System.IO;
 using PdfSharp.Drawing;
 using System.Windows.Controls;
-using static GeneralLibrary.ProgramFlow;
-using static LocalLibrary.LocalLibrary;
-using g_P = GeneralLibrary.Prog_Pools;
-using static GeneralLibrary.FileManagement;
 using static System.IO.File;
 using static System.IO.Path;
-using static LocalLibrary.SmallestElectronicForm;
 using static System.IO.Directory;
 using System.Printing;
-using static GeneralLibrary.GeneralTasks;
 using System.Drawing;
 using PdfSharp.Pdf;
 using Image = System.Drawing.Image;
@@ -295,7 +289,7 @@ namespace LocalLibrary
                     }
                     // MAIN MOTHLY FOR1
 
-                    Customer.Reset();
+                    Customer.Reset("", "");
 
                     positionOfLines = positionOfLines + 10;
 
@@ -631,7 +625,7 @@ namespace LocalLibrary
                             }
                         }
 
-                        Customer.Reset();
+                        Customer.Reset("", "");
                     }
                     #endregion
 

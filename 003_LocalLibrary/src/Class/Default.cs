@@ -1,6 +1,4 @@
-using generalLib.Language;
 using generalTools;
-using PosWare.Class;
 using System;
 using System.Windows;
 

@@ -40,7 +40,10 @@ namespace LocalLibrary
         IsNetworkConnection = 15,
         AreServicesRunning = 16,
         Discount = 17,
-        POSPrinter = 18
+        POSPrinter = 18,
+        Finance = 19,
+        Sale_Product_D = 20,
+        Supliyer = 21
     }
 
     public enum system

@@ -1,5 +1,4 @@
 using generalTools;
-using smLib;
 using System;
 using System.IO;
 using System.Net.Http;
@@ -14,7 +13,7 @@ namespace LocalLibrary
     {
         private generalTools.Tools Tool = new generalTools.Tools();
         private generalTools.Properts Prt2 = new generalTools.Properts();
-        private smLib.Property Prt = new Property();
+        private Property Prt = new Property();
 
         JustToFix form;
         public void CheckForUpdates()

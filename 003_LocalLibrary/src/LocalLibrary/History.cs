@@ -1,4 +1,3 @@
-using generalLib.Language;
 using generalTools;
 using System;
 using System.Data.SQLite;

@@ -132,8 +132,8 @@ namespace LocalLibrary
                         DescountMethod_ = Sale.loader["DescountMethod"].ToString();
                         e.Graphics.DrawString(qt.ToString(Tool.Q), font1r7, blackBrush, new PointF(95, line1 + 2));
                         e.Graphics.DrawString(prod, font1r7, blackBrush, new PointF(140, line1 + 2));
-                        e.Graphics.DrawString(unit.ToString(LTool.QuerencyR), font1r7, blackBrush, new PointF(xPosition(unit.ToString(LTool.QuerencyR), strings: "+", Xposition: 2), line1 + 2));
-                        e.Graphics.DrawString(total.ToString(LTool.QuerencyR), font1r7, blackBrush, new PointF(xPosition(total.ToString(LTool.QuerencyR), strings: "+", Xposition: 117), line1 + 2));
+                        e.Graphics.DrawString(unit.ToString(LTool.QuerencyR), font1r7, blackBrush, new PointF(xPosition(unit.ToString(LTool.QuerencyR), AddOrSubSimbol: "+", value: 2), line1 + 2));
+                        e.Graphics.DrawString(total.ToString(LTool.QuerencyR), font1r7, blackBrush, new PointF(xPosition(total.ToString(LTool.QuerencyR), AddOrSubSimbol: "+", value: 117), line1 + 2));
                         line1 += 15;
                     }
                     string SUBTOTAL = LTool.TaxProcess(total2, TaxRegime_, DescountMethod_)[0];
@@ -151,10 +151,10 @@ namespace LocalLibrary
                     e.Graphics.DrawString("IVA 16%", font18, blackBrush, new PointF(610, yPosition - 59));
                     e.Graphics.DrawString("DISC " + DESCOUNT_, font18, blackBrush, new PointF(605, yPosition - 44));
                     e.Graphics.DrawString("TOTAL", font1b, blackBrush, new PointF(615, yPosition - 29));
-                    e.Graphics.DrawString(total2.ToString(LTool.QuerencyR), font18, blackBrush, new PointF(xPosition(total2.ToString(LTool.QuerencyR), strings: "+", Xposition: 113), yPosition - 74));
-                    e.Graphics.DrawString(SUBTOTAL, font18, blackBrush, new PointF(xPosition(SUBTOTAL, strings: "+", Xposition: 113), yPosition - 59));
-                    e.Graphics.DrawString(IVA, font18, blackBrush, new PointF(xPosition(IVA, strings: "+", Xposition: 113), yPosition - 44));
-                    e.Graphics.DrawString(TOTAL, font1b, blackBrush, new PointF(xPosition(TOTAL, strings: "+", Xposition: 112), yPosition - 29));
+                    e.Graphics.DrawString(total2.ToString(LTool.QuerencyR), font18, blackBrush, new PointF(xPosition(total2.ToString(LTool.QuerencyR), AddOrSubSimbol: "+", value: 113), yPosition - 74));
+                    e.Graphics.DrawString(SUBTOTAL, font18, blackBrush, new PointF(xPosition(SUBTOTAL, AddOrSubSimbol: "+", value: 113), yPosition - 59));
+                    e.Graphics.DrawString(IVA, font18, blackBrush, new PointF(xPosition(IVA, AddOrSubSimbol: "+", value: 113), yPosition - 44));
+                    e.Graphics.DrawString(TOTAL, font1b, blackBrush, new PointF(xPosition(TOTAL, AddOrSubSimbol: "+", value: 112), yPosition - 29));
                 }
                 e.Graphics.FillRectangle(Brushes.MidnightBlue, 400, 275, 375, 12);
                 e.Graphics.DrawString("CLIENTE", font1b, whiteBrush, new PointF(401, 275));                
@@ -164,7 +164,7 @@ namespace LocalLibrary
                 e.Graphics.DrawString("NUIT:      " + tmpClientNuit, font18, blackBrush, new PointF(401, 315));
                 yPosition += 15;
 
-                PrintFooter(ref e);
+                PrintFooter(ref e, ref font8, ref blackBrush);
                 Sale.Reset("", "");
                 PrintOtherFooter(ref e, ref blackBrush);
                 PrintStore(ref e);

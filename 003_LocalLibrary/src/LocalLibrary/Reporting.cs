@@ -84,7 +84,7 @@ namespace LocalLibrary
                     {
                         monthAm += decimal.Parse(CostInvoice.loader.GetString(7).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * CostInvoice.loader.GetInt32(8);
                     }
-                    CostInvoice.Reset();
+                    CostInvoice.Reset(null, null);
                     Cost.LoadByMonth(x);
                     while (Cost.loader.Read())
                     {
@@ -96,7 +96,7 @@ namespace LocalLibrary
                     {
                         monthAm += decimal.Parse(Suppliyer.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * int.Parse(Suppliyer.loader.GetString(6));
                     }
-                    Suppliyer.Reset();
+                    Suppliyer.Reset("", "");
                     if (monthAm == 0)
                     {
                         continue;

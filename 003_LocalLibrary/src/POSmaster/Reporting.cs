@@ -34,8 +34,6 @@ namespace LocalLibrary
         string Invoice = null;
         bool PrintHeader = true;
 
-        public string fx;
-
         Items Iten = new Items();
         Supliyers Suppliyer = new Supliyers();
         Customer Customer = new Customer();

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.IO.Compression;
 
 using generalTools;
-using lorlaNor;
 
 namespace LocalLibrary
 {
@@ -285,7 +284,7 @@ namespace LocalLibrary
                 {
                 }
 
-                Prt2.Set_String(lorlaNor.key.FinancialYear, finalFolder);
+                Prt2.Set_String(key.FinancialYear, finalFolder);
 
                 remoteResult = true;
 
@@ -297,7 +296,7 @@ namespace LocalLibrary
 
                 remoteResult = false;
 
-                MessageBox.Show(e1.Message, lorlaNor.system.PosWare.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error); 
+                MessageBox.Show(e1.Message, system.PosWare.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error); 
 
                 return false;
             }
@@ -323,7 +322,7 @@ namespace LocalLibrary
 
                 server.Server = server.Server.Accept();
 
-                file = pattern + Prt2.Get_String(lorlaNor.key.FinancialYear) + ".pos";
+                file = pattern + Prt2.Get_String(key.FinancialYear) + ".pos";
                 try
                 {
                     File.Delete(file);
@@ -331,7 +330,7 @@ namespace LocalLibrary
                 catch (Exception e0)
                 {
                 }
-                ZipFile.CreateFromDirectory(Prt2.Get_String(lorlaNor.key.FinancialYear), file, CompressionLevel.Optimal, false);
+                ZipFile.CreateFromDirectory(Prt2.Get_String(key.FinancialYear), file, CompressionLevel.Optimal, false);
 
                 byte[] fileName = Encoding.ASCII.GetBytes(file);
                 byte[] fileNameLength = BitConverter.GetBytes(fileName.Length);
@@ -370,7 +369,7 @@ namespace LocalLibrary
                 {
                 }
 
-                MessageBox.Show(e4.Message, lorlaNor.system.PosWare.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(e4.Message, system.PosWare.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                 remoteResult = false;
 

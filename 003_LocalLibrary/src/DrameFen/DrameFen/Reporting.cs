@@ -88,6 +88,7 @@ namespace LocalLibrary
             }
             else
             {
+                o = 0;
                 tmpItensList = ItensList;
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
                 {

@@ -202,7 +202,7 @@ namespace LocalLibrary {
                 e.Graphics.DrawString("ENDEREÇO:  " + CustomerAddress, containFont, blackBrush, new PointF(401, 275 + 27));
                 e.Graphics.DrawString("NUIT:      " + CustomerNuit,    containFont, blackBrush, new PointF(401, 275 + 40));
                 y += 15;
-                SignBox(ref e);
+                SignBox(ref e, ref font8, ref blackBrush);
                 Sale.Reset("", "");
                 Footer(ref e, ref blackBrush);
                 WebSite(ref e); /* PIE DE PAGINA */
