@@ -188,31 +188,19 @@ namespace Tests
         [Fact]
         public void SendMail_and_SendByUser_deliver_through_an_smtp_server_with_starttls()
         {
-            int port = FreePort();
-            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 1 -subj /CN=localhost") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
-            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "smtp_server.py");
-            Process server = StartServer("/usr/bin/python3", script + " " + port + " cert.pem key.pem maildir user secret", Folder, port);
-            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
-            {
-                File.WriteAllText("mail.html", "<p>Hello {{recipientName}}, licence {{licenseType}}</p>");
-                File.WriteAllText("mail.txt", "Hello {{recipientName}}, licence {{licenseType}}");
-                File.WriteAllText("report.csv", "item;qty");
-                File.WriteAllBytes("logo.png", new byte[] { 137, 80, 78, 71 });
-                var mails = new Mails();
+            int port = StartSmtpServer();
+            File.WriteAllText("mail.html", "<p>Hello {{recipientName}}, licence {{licenseType}}</p>");
+            File.WriteAllText("mail.txt", "Hello {{recipientName}}, licence {{licenseType}}");
+            File.WriteAllText("report.csv", "item;qty");
+            File.WriteAllBytes("logo.png", new byte[] { 137, 80, 78, 71 });
+            var mails = new Mails();
 
-                Assert.True(mails.SendMail("127.0.0.1", port, "user", "secret", "shop@example.com", "Shop", new[] { "ana@example.com" }, null, null,
-                    "Ana", "Monthly report", new[] { "report.csv" }, "mail.html", "mail.txt", "Professional", "2026;12;1", "1", "31"), mails.fx);
-                Assert.True(mails.SendByUser("127.0.0.1", port, "user", "secret", "shop@example.com", "Shop", new[] { "rui@example.com" }, null, null,
-                    "Rui", "Proforma", new string[0], "mail.html", "mail.txt", "Rui", "Loja", "shop@example.com", "840000000", "Maputo", "logo.png", "", ""), mails.fx);
-            }
-            finally
-            {
-                ServicePointManager.ServerCertificateValidationCallback = null;
-                server.Kill();
-            }
+            Assert.True(mails.SendMail("127.0.0.1", port, "user", "secret", "shop@example.com", "Shop", new[] { "ana@example.com" }, null, null,
+                "Ana", "Monthly report", new[] { "report.csv" }, "mail.html", "mail.txt", "Professional", "2026;12;1", "1", "31"), mails.fx);
+            Assert.True(mails.SendByUser("127.0.0.1", port, "user", "secret", "shop@example.com", "Shop", new[] { "rui@example.com" }, null, null,
+                "Rui", "Proforma", new string[0], "mail.html", "mail.txt", "Rui", "Loja", "shop@example.com", "840000000", "Maputo", "logo.png", "", ""), mails.fx);
 
-            string[] messages = Directory.GetFiles("maildir/new").Select(File.ReadAllText).ToArray();
+            string[] messages = ReceivedMails();
             Assert.Equal(2, messages.Length);
             string first = messages.Single(m => m.Contains("ana@example.com"));
             Assert.Contains("Subject: Monthly report", first);

@@ -2,6 +2,8 @@ using System;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -14,6 +16,7 @@ namespace Tests
     {
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "pos-tests-" + Guid.NewGuid().ToString("N"));
         readonly string previousFolder = Directory.GetCurrentDirectory();
+        Process smtpServer;
 
         protected InTempFolder()
         {
@@ -25,6 +28,11 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            if (smtpServer != null)
+            {
+                smtpServer.Kill();
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
             Directory.SetCurrentDirectory(previousFolder);
             SQLiteConnection.ClearAllPools();
             try { Directory.Delete(Folder, true); } catch (Exception) { }
@@ -41,6 +49,23 @@ namespace Tests
             }
             server.Kill();
             throw new TimeoutException(fileName + " did not listen on port " + port);
+        }
+
+        // A real SMTP server on this machine (aiosmtpd, STARTTLS, login "user" / "secret"); returns its port
+        protected int StartSmtpServer()
+        {
+            int port = FreePort();
+            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 1 -subj /CN=localhost") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "smtp_server.py");
+            smtpServer = StartServer("/usr/bin/python3", script + " " + port + " cert.pem key.pem maildir user secret", Folder, port);
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            return port;
+        }
+
+        // The messages the SMTP server received, as text
+        protected string[] ReceivedMails()
+        {
+            return Directory.GetFiles(Path.Combine(Folder, "maildir", "new")).Select(File.ReadAllText).ToArray();
         }
 
         protected static int FreePort()
