@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using generalTools;
+using LocalLibrary;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -75,6 +77,18 @@ namespace Tests
             int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+    }
+
+    // The calling program first sets the financial-year folder in generalTools' settings; LocalLibrary's classes open their files there.
+    public abstract class InFinancialYear : InTempFolder
+    {
+        protected InFinancialYear()
+        {
+            Properts settings = new Properts();
+            settings.StartUP();
+            Directory.CreateDirectory("2026");
+            settings.Set_String(key.FinancialYear, "2026");
         }
     }
 }

@@ -5,18 +5,6 @@ using Xunit;
 
 namespace Tests
 {
-    // The calling program first sets the financial-year folder in generalTools' settings; LocalLibrary's classes open their files there.
-    public abstract class InFinancialYear : InTempFolder
-    {
-        protected InFinancialYear()
-        {
-            Properts settings = new Properts();
-            settings.StartUP();
-            Directory.CreateDirectory("2026");
-            settings.Set_String(key.FinancialYear, "2026");
-        }
-    }
-
     public class PropertyTests : InFinancialYear
     {
         [Fact]
