@@ -20,7 +20,7 @@ namespace LocalLibrary
             try
             {
                 Reset(null, null);
-                Conn = new System.Data.SQLite.SQLiteConnection("Data Source=pdt.db");
+                Conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + Prt2.Get_String(key.FinancialYear) + "/pdt.db");
                 Conn.Open();
                 return true;
             }
@@ -597,9 +597,9 @@ namespace LocalLibrary
 
                 while (loader.Read())
                 {
-                    if (!data.Contains(loader.GetString(8)))
+                    if (!data.Contains(loader.GetString(9)))
                     {
-                        data[i] = loader.GetString(8);
+                        data[i] = loader.GetString(9);
                         i += 1;
                     }
                 }
@@ -612,9 +612,9 @@ namespace LocalLibrary
 
                 while (loader.Read())
                 {
-                    if (!data.Contains(loader.GetString(8)))
+                    if (!data.Contains(loader.GetString(9)))
                     {
-                        data[i] = loader.GetString(8);
+                        data[i] = loader.GetString(9);
                         i += 1;
                     }
                 }

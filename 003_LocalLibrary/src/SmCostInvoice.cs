@@ -155,7 +155,7 @@ namespace LocalLibrary
             {
                 Open();
                 Cmd = Conn.CreateCommand();
-                Cmd.CommandText = "SELECT * FROM Custs WHERE CostCode = @code";
+                Cmd.CommandText = "SELECT * FROM CostInvoices WHERE CostCode = @code";
                 Cmd.Parameters.AddWithValue("@code", code ?? "");
                 loader = Cmd.ExecuteReader();
             }
@@ -344,7 +344,7 @@ namespace LocalLibrary
                     costItens.Add(new CostItens()
                     {
                         QUANT = loader.GetInt32(8).ToString(Tool.Q),
-                        DESCRIPTION = loader.GetString(5),
+                        DESCRIPTION = loader.GetString(6),
                         PRICE = decimal.Parse(loader.GetString(7).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")).ToString(LTool.QuerencyL),
                         TOTAL_PRICE = (decimal.Parse(loader.GetString(7).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), ""))* loader.GetInt32(8)).ToString(LTool.QuerencyL),
                     });

@@ -1120,7 +1120,7 @@ namespace LocalLibrary
         public string sx;
 
         private string isAdministrator = "Adm;";
-        private string haveFullAcess = "FullAccess";
+        private string haveFullAcess = "FullAccess;";
         private Properts Prt2 = new Properts();
         public SQLiteDataReader loader;
         private SQLiteCommand Cmd;

@@ -384,6 +384,35 @@ namespace LocalLibrary
                     {
                         cmd6.ExecuteNonQuery();
                     }
+
+                    string queryency7 = "CREATE TABLE Cotactios (" +
+                        "Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, " +
+                        "Code VARCHAR, " +
+                        "Category VARCHAR, " +
+                        "Name VARCHAR NOT NULL, " +
+                        "Unit VARCHAR, " +
+                        "Price VARCHAR, " +
+                        "Quantit INT, " +
+                        "Client VARCHAR, " +
+                        "Supliyer VARCHAR, " +
+                        "SaleDate VARCHAR, " +
+                        "AddDateTime VARCHAR, " +
+                        "UpdateDateTime VARCHAR, " +
+                        "SelCode VARCHAR, " +
+                        "UserName VARCHAR, " +
+                        "B VARCHAR, " +
+                        "C VARCHAR, " +
+                        "D VARCHAR, " +
+                        "E VARCHAR, " +
+                        "F VARCHAR, " +
+                        "G VARCHAR, " +
+                        "H VARCHAR, " +
+                        "I VARCHAR);";
+
+                    using (var cmd7 = new SQLiteCommand(queryency7, conn))
+                    {
+                        cmd7.ExecuteNonQuery();
+                    }
                 }
 
             using (var conn = new SQLiteConnection(querency))
@@ -781,7 +810,7 @@ namespace LocalLibrary
                                 {
                                     var lotesRamaining = int.Parse(reader["LotesQuantit"].ToString());
 
-                                    if (lotesRamaining <= 0)
+                                    if (lotesRamaining <= 0 && reader.GetInt32(7) <= 0)
                                     {
                                         stockList += "- " + reader["Name"] + "\n";
                                     }
@@ -1080,7 +1109,7 @@ namespace LocalLibrary
                                 var itemsPerLote = long.Parse(reader.GetString(15));
                                 var itemsQuantit = lotesQuantit * itemsPerLote;
                                 var totalCost = decimal.Parse(reader.GetString(5).Replace(Tool.o, Tool.r));
-                                cost = totalCost / itemsQuantit;
+                                cost = Tool.Business_OutOfLoteItemsCost(totalCost, lotesQuantit, itemsPerLote, 1);
                             }
                             else if (reader.GetString(13) == BuyMethod.Retail.ToString() || reader.GetString(13) == BuyMethod.Production.ToString())
                             {
@@ -2010,6 +2039,7 @@ namespace LocalLibrary
 
             try
             {
+                string name = Name(target);
                 using (var conn = new SQLiteConnection(OpenConnection()))
                 {
                     conn.Open();
@@ -2021,7 +2051,7 @@ namespace LocalLibrary
                             cmd.ExecuteNonQuery();
                             transaction.Commit();
 
-                            History.Add("Operação- Inventario- [Item removido: " + Name(target) + "]", FINANCIAL_YEAR, CURRENT_USER);
+                            History.Add("Operação- Inventario- [Item removido: " + name + "]", FINANCIAL_YEAR, CURRENT_USER);
                             return true;
                         }
                     }
@@ -2310,7 +2340,7 @@ namespace LocalLibrary
                                     productionData[2] = (long.Parse(productionData[2]) + itemsQuantit).ToString();
                                     productionData[3] = (decimal.Parse(productionData[3].Replace(Tool.o, Tool.r)) + totalCost).ToString();
                                     productionData[4] = (decimal.Parse(productionData[4].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
-                                    productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
+                                    productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot3).ToString();
                                 }
                             }
                         }
@@ -2586,7 +2616,7 @@ namespace LocalLibrary
                                         productionData[2] = (long.Parse(productionData[2]) + itemsQuantit).ToString();
                                         productionData[3] = (decimal.Parse(productionData[3].Replace(Tool.o, Tool.r)) + totalCost).ToString();
                                         productionData[4] = (decimal.Parse(productionData[4].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
-                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
+                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot3).ToString();
                                     }
                                 }
                             }
@@ -2854,7 +2884,7 @@ namespace LocalLibrary
                                     productionData[2] = (long.Parse(productionData[2]) + itemsQuantit).ToString();
                                     productionData[3] = (decimal.Parse(productionData[3].Replace(Tool.o, Tool.r)) + totalCost).ToString();
                                     productionData[4] = (decimal.Parse(productionData[4].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
-                                    productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
+                                    productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot3).ToString();
                                 }
                             }
                         }
@@ -3143,7 +3173,7 @@ namespace LocalLibrary
                                         productionData[2] = (long.Parse(productionData[2]) + itemsQuantit).ToString();
                                         productionData[3] = (decimal.Parse(productionData[3].Replace(Tool.o, Tool.r)) + totalCost).ToString();
                                         productionData[4] = (decimal.Parse(productionData[4].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
-                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
+                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot3).ToString();
                                     }
                                 }
                             }
@@ -3401,7 +3431,7 @@ namespace LocalLibrary
                                         productionData[2] = (long.Parse(productionData[2]) + itemsQuantit).ToString();
                                         productionData[3] = (decimal.Parse(productionData[3].Replace(Tool.o, Tool.r)) + totalCost).ToString();
                                         productionData[4] = (decimal.Parse(productionData[4].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
-                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot1).ToString();
+                                        productionData[5] = (decimal.Parse(productionData[5].Replace(Tool.o, Tool.r)) + dvalShot3).ToString();
                                     }
                                 }
                             }
@@ -3602,6 +3632,7 @@ namespace LocalLibrary
         {
             try
             {
+                Reset(null, null);
                 Salles S = new Salles();
                 foreach (var item in S.ItemNamesByInvoice(invoice))
                 {
