@@ -221,9 +221,9 @@ namespace LocalLibrary
                     "@Email," +
                     "@Address," +
                     "'" + Tool.CurrentDate() + "'," +
-                    "null,'" + Security.CurrentUser() + "'," +
+                    "null,null,'" + Security.CurrentUser() + "'," +
 
-                    "'-','-','-','-','-','-','-','-','-'" +
+                    "'-','-','-','-','-','-','-','-'" +
 
                     ");";
 
@@ -695,7 +695,7 @@ namespace LocalLibrary
                 {
 
                     // add on list if yet nom
-                    string item = Tool.MonthFromIntDate(loader.GetString(0));
+                    string item = loader.GetString(0);
 
                     if (!lista.Contains(item))
                     {
@@ -726,7 +726,7 @@ namespace LocalLibrary
                 {
 
                     // add on list if yet nom
-                    string item = Tool.MonthFromIntDate(loader.GetString(0));
+                    string item = loader.GetString(0);
 
                     if (!lista.Contains(item))
                     {

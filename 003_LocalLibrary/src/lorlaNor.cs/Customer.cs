@@ -516,8 +516,8 @@ namespace LocalLibrary
                 Price = double.Parse(Price.Replace(" ", "").Replace(LTool.o, "").Replace(Prt.Get_String((Enum)key.Currency), null)).ToString();
                 OpenSalesdb();
                 Cmd = Conn.CreateCommand();
-                Cmd.CommandText = "INSERT INTO Sales (Id,Code,Category,Name,Unit,Price,Quantit, Custumer, Supliyer, SaleDate,AddDateTime,UpdateDateTime,Invoice,State,PaymentMethod,PaymentAmount,PaymentObs,PaymentDate,UserName,B,C,D,E,F,G,H,I) " +
-                    "VALUES (null,@code,@category,@name,@unit,@price,@quantit,@customer,@supliyer,@saleDate,@addDate,'0',@invoice,'1',@pMethod,@pAmount,@pObs,@pDate,@user,'-','-','-','-','-','-','-','-');";
+                Cmd.CommandText = "INSERT INTO Sales (Id,Code,Category,Name,Unit,Price,Quantit, Customer, Supliyer, SaleDate,AddDateTime,UpdateDateTime,Invoice,State,PaymentMethod,PaymentAmount,PaymentObs,PaymentDate,UserName,D,E,F,G,H,I) " +
+                    "VALUES (null,@code,@category,@name,@unit,@price,@quantit,@customer,@supliyer,@saleDate,@addDate,'0',@invoice,'1',@pMethod,@pAmount,@pObs,@pDate,@user,'-','-','-','-','-','-');";
                 AddParameter("@code", code);
                 AddParameter("@category", Category);
                 AddParameter("@name", productName);

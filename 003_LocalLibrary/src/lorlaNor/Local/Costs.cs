@@ -16,12 +16,12 @@ namespace LocalLibrary
         public SQLiteDataReader loader;
         private SQLiteCommand Cmd;
         private SQLiteConnection Conn;
-        private Property Prt;
-        private generalTools.Properts Prt2;
+        private Property Prt = new Property();
+        private generalTools.Properts Prt2 = new generalTools.Properts();
         private LocalTools LTool;
         private generalTools.Tools Tool;
         private Security Security;
-        private generalTools.Actions Action;
+        private generalTools.Actions Action = new generalTools.Actions();
         private generalTools.Licenses License;
 
         public string FINANCIAL_YEAR = null;
@@ -818,7 +818,7 @@ namespace LocalLibrary
                         DATE = loader.GetString(5)
                     });
 
-                    data = new string[] { loader.GetString(7), loader.GetString(1), loader.GetString(2), loader.GetString(3), loader.GetString(4), Tool.StringMonthDate(loader.GetString(5)) };
+                    data = new string[] { loader.GetString(8), loader.GetString(1), loader.GetString(2), loader.GetString(3), loader.GetString(4), Tool.StringMonthDate(loader.GetString(5)) };
 
                     counter++;
                     Cost[1] = (decimal.Parse(Cost[1]) + decimal.Parse(loader.GetString(3).Replace(" ", "").Replace(Tool.o, Tool.r))).ToString();

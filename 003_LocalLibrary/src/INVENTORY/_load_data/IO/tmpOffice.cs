@@ -278,8 +278,8 @@ namespace LocalLibrary
                     while (Cost.loader.Read())
                     {
                         costCode = Cost.loader["CostCode"].ToString();
-                        department = Cost.loader.GetString(1);
-                        costDescription = Cost.loader.GetString(2);
+                        department = Cost.loader.GetString(2);
+                        costDescription = Cost.loader.GetString(3);
                         amount = amount + (decimal.Parse(Cost.loader["ItemPrice"].ToString().Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * int.Parse(Cost.loader["ItemQuantit"].ToString()));
                         date = Tool.StringMonthDate(Cost.loader.GetString(5));
                     }
@@ -401,11 +401,11 @@ namespace LocalLibrary
                 worksheet5.Cells[lastTmpRowOutOfStock, 5] = "BUY METHOD";
                 worksheet5.Cells[lastTmpRowOutOfStock, 6] = "SUPPLIER";
                 worksheet5.Cells[lastTmpRowOutOfStock, 7] = "WhareHouse";
-                worksheet4.Cells[lastTmpRowOutOfStock, 8] = "SUPPLIYER NAME";
-                worksheet4.Cells[lastTmpRowOutOfStock, 9] = "SUPPLIYER CELL";
-                worksheet4.Cells[lastTmpRowOutOfStock, 10] = "SUPPLIYER EMAIL";
-                worksheet4.Cells[lastTmpRowOutOfStock, 11] = "SUPPLIYER ADDRESS";
-                worksheet4.Cells[lastTmpRowOutOfStock, 12] = "BARCODE";
+                worksheet5.Cells[lastTmpRowOutOfStock, 8] = "SUPPLIYER NAME";
+                worksheet5.Cells[lastTmpRowOutOfStock, 9] = "SUPPLIYER CELL";
+                worksheet5.Cells[lastTmpRowOutOfStock, 10] = "SUPPLIYER EMAIL";
+                worksheet5.Cells[lastTmpRowOutOfStock, 11] = "SUPPLIYER ADDRESS";
+                worksheet5.Cells[lastTmpRowOutOfStock, 12] = "BARCODE";
                 string[] totalWholeSale = { "0", "0", "0", "0", "0", "0", "0" };
                 string[] totalRetail = { "0", "0", "0", "0", "0", "0", "0" };
                 string[] totalProduction = { "0", "0", "0", "0", "0", "0" };
@@ -453,11 +453,11 @@ namespace LocalLibrary
                             worksheet5.Cells[lastTmpRowOutOfStock, 5] = Item.loader.GetString(13);
                             worksheet5.Cells[lastTmpRowOutOfStock, 6] = Item.loader.GetString(8);
                             worksheet5.Cells[lastTmpRowOutOfStock, 7] = Item.loader.GetString(19);
-                            worksheet4.Cells[lastTmpRowOutOfStock, 8] = Item.loader.GetString(8);
-                            worksheet4.Cells[lastTmpRowOutOfStock, 9] = Suplier.Cel(Item.loader.GetString(8));
-                            worksheet4.Cells[lastTmpRowOutOfStock, 10] = Suplier.Email(Item.loader.GetString(8));
-                            worksheet4.Cells[lastTmpRowOutOfStock, 11] = Suplier.Address(Item.loader.GetString(8));
-                            worksheet4.Cells[lastTmpRowOutOfStock, 12] = Item.loader.GetString(17);
+                            worksheet5.Cells[lastTmpRowOutOfStock, 8] = Item.loader.GetString(8);
+                            worksheet5.Cells[lastTmpRowOutOfStock, 9] = Suplier.Cel(Item.loader.GetString(8));
+                            worksheet5.Cells[lastTmpRowOutOfStock, 10] = Suplier.Email(Item.loader.GetString(8));
+                            worksheet5.Cells[lastTmpRowOutOfStock, 11] = Suplier.Address(Item.loader.GetString(8));
+                            worksheet5.Cells[lastTmpRowOutOfStock, 12] = Item.loader.GetString(17);
                         }
                         else
                         {
@@ -590,7 +590,7 @@ namespace LocalLibrary
                             totalProduction[2] = (long.Parse(totalProduction[2].Replace(Tool.o, "")) + tmpItemsQuantinty).ToString();
                             totalProduction[3] = (decimal.Parse(totalProduction[3].Replace(Tool.o, "")) + tmpItemSellPrice).ToString();
                             totalProduction[4] = (decimal.Parse(totalProduction[4].Replace(Tool.o, "")) + Margin).ToString();
-                            totalProduction[5] = (decimal.Parse(totalProduction[5].Replace(Tool.o, "")) + Margin).ToString();
+                            totalProduction[5] = (decimal.Parse(totalProduction[5].Replace(Tool.o, "")) + Profit).ToString();
                         }
                     }
                 }
@@ -824,7 +824,7 @@ namespace LocalLibrary
                             totalProduction[2] = (long.Parse(totalProduction[2].Replace(Tool.o, "")) + tmpItemsQuantinty).ToString();
                             totalProduction[3] = (decimal.Parse(totalProduction[3].Replace(Tool.o, "")) + tmpItemSellPrice).ToString();
                             totalProduction[4] = (decimal.Parse(totalProduction[4].Replace(Tool.o, "")) + Margin).ToString();
-                            totalProduction[5] = (decimal.Parse(totalProduction[5].Replace(Tool.o, "")) + Margin).ToString();
+                            totalProduction[5] = (decimal.Parse(totalProduction[5].Replace(Tool.o, "")) + Profit).ToString();
                         }
                     }
                 }
@@ -1754,7 +1754,7 @@ namespace LocalLibrary
                 method7515TitleParagraph.Range.Font.Size = 15;
                 method7515TitleParagraph.Range.Text = "MÉTODO 75-15-10";
                 method7515TitleParagraph.Range.InsertParagraphAfter();
-                Table method7515Table = doc.Tables.Add(lowestSoleProductTitleParagraph.Range, 4, 3); // 4 rows, 3 columns
+                Table method7515Table = doc.Tables.Add(method7515TitleParagraph.Range, 4, 3); // 4 rows, 3 columns
                 method7515Table.Range.Font.Bold = 1;
                 method7515Table.Cell(1, 1).Range.Text = "ALVO";
                 method7515Table.Range.Font.Bold = 0;
@@ -1780,7 +1780,7 @@ namespace LocalLibrary
                 method5020TitleParagraph.Range.Font.Size = 15;
                 method5020TitleParagraph.Range.Text = "MÉTODO 50-30-20";
                 method5020TitleParagraph.Range.InsertParagraphAfter();
-                Table method5020Table = doc.Tables.Add(lowestSoleProductTitleParagraph.Range, 4, 3); // 4 rows, 3 columns
+                Table method5020Table = doc.Tables.Add(method5020TitleParagraph.Range, 4, 3); // 4 rows, 3 columns
                 method5020Table.Range.Font.Bold = 1;
                 method5020Table.Cell(1, 1).Range.Text = "ALVO";
                 method5020Table.Range.Font.Bold = 0;

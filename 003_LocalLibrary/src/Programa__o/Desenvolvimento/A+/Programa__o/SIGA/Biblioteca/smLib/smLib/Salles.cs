@@ -22,15 +22,15 @@ namespace LocalLibrary
         public SQLiteDataReader loader;
         private SQLiteCommand Cmd;
         private SQLiteConnection Conn;
-        private Tools Tool;
+        private Tools Tool = new Tools();
         private LocalTools LTool;
         private Property Prt;
         private Security Security;
-        private generalTools.Properts Prt2;
+        private generalTools.Properts Prt2 = new generalTools.Properts();
         private Reporting Report;
-        private Items Item;
+        private Items Item = new Items();
         private generalTools.Licenses License;
-        private LocalLibrary.Customer Customr;
+        private LocalLibrary.Customer Customr = new LocalLibrary.Customer();
         public string[] dailySales;
         public string FINANCIAL_YEAR = null;
         public string CURRENT_USER = null;
@@ -444,9 +444,9 @@ namespace LocalLibrary
 
                     Cmd = Conn.CreateCommand();
                     Cmd.CommandText = "INSERT INTO Proformas (Id,Code,Category,Name,Unit,Price,Quantit, Customer, Supliyer, SaleDate,AddDateTime,UpdateDateTime,ProformaNumber," +
-                        "State,TaxRegime,DescountMethod,UserName,ProformaPrintState,ProformaExpireDate,CustomerAddress,CustomerNuit,ProformaExpireDate,E,F,G,H,I) VALUES" +
+                        "State,TaxRegime,DescountMethod,UserName,ProformaPrintState,CustomerAddress,CustomerNuit,ProformaExpireDate,E,F,G,H,I) VALUES" +
                         " (null,@code,@category,@name,@unit,@price,@quantit,@customer,@supliyer,@saleDate" +
-                        ",@addDateTime,'-',@proformaNumber,'-',@taxRegime,@descountMethod,@userName,'Original',@defaultExpireDate" +
+                        ",@addDateTime,'-',@proformaNumber,'-',@taxRegime,@descountMethod,@userName,'Original'" +
                         ",@customerAddress,@nuit,@proformaExpireDate,'-','-','-','-','-');";
                     Cmd.Parameters.AddWithValue("@code", code);
                     Cmd.Parameters.AddWithValue("@category", category);
@@ -3803,7 +3803,7 @@ namespace LocalLibrary
             try
             {
                 List<AllCustomers> Invoices = new List<AllCustomers>();
-                Reset(null, null);
+                CallAllClasses();
                 data = new string[5];
                 data[0] = "0";
                 data[1] = "0";
