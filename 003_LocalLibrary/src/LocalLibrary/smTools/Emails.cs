@@ -8,8 +8,8 @@ namespace LocalLibrary
         private Property Prt;
         private generalTools.Properts Prt2;
         private generalTools.Tools Tool;
-        private tmpOffice Doc;
-        private generalTools.Mails Mail;
+        private tmpOffice Doc = new tmpOffice();
+        private generalTools.Mails Mail = new generalTools.Mails();
         private generalTools.Licenses License;
 
         public string sx = "";
@@ -267,6 +267,7 @@ namespace LocalLibrary
             Doc.ExportCurrentStockToWord();
             Doc.ExportCurrentStockToWord();
             Doc.ExportExtensivSalesInsightsToWord();
+            EmailSetup();
 
             // Email content
             string subject = "Relatório Mensal de Vendas - Resumo do Seu Negócio pelo PosWare";
