@@ -29,42 +29,18 @@ namespace Tests
             base.Dispose();
         }
 
-        // pdt.db's Items and Sales tables as Items.StartUP creates them (StartUP names WPF), rows as Items.Add and Salles.Add write them
-        static void Pdt(params string[] statements)
-        {
-            using (var conn = new SQLiteConnection("Data Source=2026/pdt.db"))
-            {
-                conn.Open();
-                new SQLiteCommand("CREATE TABLE Items (Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, Code VARCHAR UNIQUE, Category VARCHAR, Name VARCHAR NOT NULL, " +
-                    "Unit VARCHAR, Cost VARCHAR, SelPrice VARCHAR, Quantit INT, Supliyer VARCHAR, Date VARCHAR, AddDateTime VARCHAR, UpdateDateTime VARCHAR, image BLOB, " +
-                    "BuyMethod VARCHAR, LotesQuantit VARCHAR, ItemsPerLote VARCHAR, WasLowStockAlertDone BOOLEAN, Barcode VARCHAR, UserName VARCHAR, WareHouse VARCHAR NOT NULL, " +
-                    "MinimunLevelStock VARCHAR, E VARCHAR, F VARCHAR, G VARCHAR, H VARCHAR, I VARCHAR);" +
-                    "CREATE TABLE Sales (Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, Code VARCHAR, Category VARCHAR, Name VARCHAR  NOT NULL, Unit VARCHAR, " +
-                    "Price VARCHAR, Quantit INT, Customer VARCHAR, Supliyer VARCHAR, SaleDate VARCHAR, AddDateTime VARCHAR, UpdateDateTime VARCHAR, Invoice VARCHAR, State VARCHAR, " +
-                    "PaymentMethod VARCHAR, PaymentAmount VARCHAR, PaymentObs VARCHAR, PaymentDate VARCHAR, TaxRegime VARCHAR, DescountMethod VARCHAR, UserName VARCHAR, " +
-                    "InvoicePrintState VARCHAR, CustomerAddress VARCHAR, CustomerNuit VARCHAR, D VARCHAR, E VARCHAR, F VARCHAR, G VARCHAR, H VARCHAR, I VARCHAR);" +
-                    string.Join("", statements), conn).ExecuteNonQuery();
-            }
-        }
-
-        static string Item(string code, string category, string name, string cost, string selPrice, int quantit, string buyMethod, string lotes, string itemsPerLote)
-        {
-            return "INSERT INTO Items VALUES (null,'" + code + "','" + category + "','" + name + "','Pcs','" + cost + "','" + selPrice + "'," + quantit +
-                ",'Lda','2/3/2026','2/3/2026','-',null,'" + buyMethod + "','" + lotes + "','" + itemsPerLote + "',False,'560" + code + "','admin','Main','5','-','-','-','-','-');";
-        }
-
-        static string Sale(string name, string price, int quantit, string date, string invoice)
-        {
-            return "INSERT INTO Sales VALUES (null,'C','Food','" + name + "','Pcs','" + price + "'," + quantit + ",'Ana','Lda','" + date + "','" + date +
-                "','0','" + invoice + "','-','Cash','0','-','" + date + "','-','-','admin','Original','-','-','-','-','-','-','-','-');";
-        }
-
         [Fact]
         public void Sales_and_stock_reach_SaveAs_with_the_rows_they_select_under_the_DocsPath_names()
         {
-            Pdt(Sale("Water", "15", 2, "3/3/2026", "F1"), Sale("Bread", "4", 1, "3/3/2026", "F1"), Sale("Water", "15", 2, "3/3/2026", "F2"), Sale("Water", "15", 9, "4/3/2026", "F3"),
-                Item("A1", "Drinks", "Water", "120", "15", 0, "Wholesale", "3", "12"), Item("B1", "Food", "Bread", "2.5", "4", 40, "Retail", "-", "-"),
-                Item("B2", "Food", "Milk", "1", "2", 0, "Retail", "-", "-"), Item("P1", "Bakery", "Cake", "30", "8", 10, "Production", "-", "-"));
+            PdtTables.Run(PdtTables.Items, PdtTables.Sales);
+            PdtTables.AddSale("C", "Food", "Water", "Pcs", 15m, 2, "Ana", "Lda", "3/3/2026", "F1");
+            PdtTables.AddSale("C", "Food", "Bread", "Pcs", 4m, 1, "Ana", "Lda", "3/3/2026", "F1");
+            PdtTables.AddSale("C", "Food", "Water", "Pcs", 15m, 2, "Ana", "Lda", "3/3/2026", "F2");
+            PdtTables.AddSale("C", "Food", "Water", "Pcs", 15m, 9, "Ana", "Lda", "4/3/2026", "F3");
+            PdtTables.AddItem("A1", "Drinks", "Water", "Pcs", 120m, 15m, 12, "Lda", "560A1", "2/3/2026", "Wholesale", 3, "Main", 5);
+            PdtTables.AddItem("B1", "Food", "Bread", "Pcs", 2.5m, 4m, 40, "Lda", "560B1", "2/3/2026", "Retail", 0, "Main", 5);
+            PdtTables.AddItem("B2", "Food", "Milk", "Pcs", 1m, 2m, 0, "Lda", "560B2", "2/3/2026", "Retail", 0, "Main", 5);
+            PdtTables.AddItem("P1", "Bakery", "Cake", "Pcs", 30m, 8m, 10, "Lda", "560P1", "2/3/2026", "Production", 0, "Main", 5);
             new Properts().Set_String(key.ReportDate, "3/3/2026");
             tmpOffice office = new tmpOffice();
 

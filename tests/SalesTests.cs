@@ -7,63 +7,6 @@ using Xunit;
 
 namespace Tests
 {
-    // The Sales, Guias and Proformas tables of pdt.db, with the statements of Items.StartUP copied as they stand: StartUP
-    // itself names WPF (MessageBox), which Mono refuses, and so do Salles.Add, Proforma_Add and Guia_Add, so the lines
-    // are written here in the form those methods write them.
-    public static class SalesTables
-    {
-        const string Sales = "CREATE TABLE Sales (" +
-            "Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, Code VARCHAR, Category VARCHAR, Name VARCHAR  NOT NULL, Unit VARCHAR, " +
-            "Price VARCHAR, Quantit INT, Customer VARCHAR, Supliyer VARCHAR, SaleDate VARCHAR, AddDateTime VARCHAR, UpdateDateTime VARCHAR, " +
-            "Invoice VARCHAR, State VARCHAR, PaymentMethod VARCHAR, PaymentAmount VARCHAR, PaymentObs VARCHAR, PaymentDate VARCHAR, " +
-            "TaxRegime VARCHAR, DescountMethod VARCHAR, UserName VARCHAR, InvoicePrintState VARCHAR, CustomerAddress VARCHAR, " +
-            "CustomerNuit VARCHAR, D VARCHAR, E VARCHAR, F VARCHAR, G VARCHAR, H VARCHAR, I VARCHAR);";
-        const string Guias = "CREATE TABLE Guias (" +
-            "Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, Code VARCHAR, Category VARCHAR, Name VARCHAR  NOT NULL, Unit VARCHAR, " +
-            "Price VARCHAR, Quantit INT, Customer VARCHAR, Supliyer VARCHAR, SaleDate VARCHAR, AddDateTime VARCHAR, UpdateDateTime VARCHAR, " +
-            "GuiaNumber VARCHAR, State VARCHAR, TaxRegime VARCHAR, DescountMethod VARCHAR, UserName VARCHAR, GuiaPrintState VARCHAR, " +
-            " CustomerAddress VARCHAR, CustomerNuit VARCHAR, D VARCHAR, E VARCHAR, F VARCHAR, G VARCHAR, H VARCHAR, I VARCHAR);";
-        const string Proformas = "CREATE TABLE Proformas (" +
-            "Id INTEGER UNIQUE ON CONFLICT FAIL PRIMARY KEY NOT NULL, Code VARCHAR, Category VARCHAR, Name VARCHAR  NOT NULL, Unit VARCHAR, " +
-            "Price VARCHAR, Quantit INT, Customer VARCHAR, Supliyer VARCHAR, SaleDate VARCHAR, AddDateTime VARCHAR, UpdateDateTime VARCHAR, " +
-            "ProformaNumber VARCHAR, State VARCHAR, TaxRegime VARCHAR, DescountMethod VARCHAR, UserName VARCHAR, ProformaPrintState VARCHAR, " +
-            "CustomerAddress VARCHAR, CustomerNuit VARCHAR, ProformaExpireDate VARCHAR, E VARCHAR, F VARCHAR, G VARCHAR, H VARCHAR, I VARCHAR);";
-
-        public static void Create()
-        {
-            Run(Sales, null);
-            Run(Guias, null);
-            Run(Proformas, null);
-        }
-
-        // a line as Salles.Add writes it (table "Sales", number = invoice), or as Proforma_Add / Guia_Add copy it
-        public static void AddLine(string table, string number, string code, string name, decimal price, int quantit, string customer, string date,
-            string taxRegime = "-", string discountMethod = "-")
-        {
-            string document = table == "Sales" ? "Invoice,State,PaymentMethod,PaymentAmount,PaymentObs,PaymentDate,TaxRegime,DescountMethod,UserName,InvoicePrintState"
-                : table.TrimEnd('s') + "Number,State,TaxRegime,DescountMethod,UserName," + table.TrimEnd('s') + "PrintState";
-            string values = table == "Sales" ? "@number,'-','Cash','0','-',null,@tax,@discount,'admin','Original'" : "@number,'-',@tax,@discount,'admin','Original'";
-            Run("INSERT INTO " + table + " (Id,Code,Category,Name,Unit,Price,Quantit,Customer,Supliyer,SaleDate,AddDateTime,UpdateDateTime," + document +
-                ",CustomerAddress,CustomerNuit) VALUES (null,@code,'Goods',@name,'Pcs',@price,@quantit,@customer,'Supplier',@date,@date,'0'," + values +
-                ",'Main road','400100');", new object[] { number, code, name, price.ToString(), quantit, customer, date, taxRegime, discountMethod });
-        }
-
-        static void Run(string statement, object[] values)
-        {
-            using (var conn = new SQLiteConnection("Data Source=2026/pdt.db"))
-            {
-                conn.Open();
-                using (var cmd = new SQLiteCommand(statement, conn))
-                {
-                    string[] names = { "@number", "@code", "@name", "@price", "@quantit", "@customer", "@date", "@tax", "@discount" };
-                    for (int i = 0; values != null && i < names.Length; i++)
-                        cmd.Parameters.AddWithValue(names[i], values[i]);
-                    cmd.ExecuteNonQuery();
-                }
-            }
-        }
-    }
-
     public class SalesTests : InFinancialYear
     {
         readonly Salles sale = new Salles();
@@ -85,21 +28,21 @@ namespace Tests
         public void The_next_invoice_proforma_and_delivery_note_numbers_follow_the_highest_kept()
         {
             Assert.Null(sale.InvoiceNext());   // no tables in pdt.db yet
-            SalesTables.Create();
+            PdtTables.Run(PdtTables.Sales, PdtTables.Guias, PdtTables.Proformas);
             Assert.Equal(new[] { "0000001", "0000001", "0000001" }, new[] { sale.InvoiceNext(), sale.ProformaNext(), sale.GuiaNext() });
 
-            SalesTables.AddLine("Sales", "0000009", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
-            SalesTables.AddLine("Proformas", "0000004", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
-            SalesTables.AddLine("Guias", "0000012", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
+            PdtTables.AddLine("Sales", "0000009", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
+            PdtTables.AddLine("Proformas", "0000004", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
+            PdtTables.AddLine("Guias", "0000012", "A1", "Water", 10m, 1, "Ana", "5/3/2026");
             Assert.Equal(new[] { "0000010", "0000005", "0000013" }, new[] { sale.InvoiceNext(), sale.ProformaNext(), sale.GuiaNext() });
         }
 
         [Fact]
         public void A_process_marked_as_invoice_stays_when_the_non_invoices_are_removed()
         {
-            SalesTables.Create();
-            SalesTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026");
-            SalesTables.AddLine("Sales", "0000002", "B1", "Bread", 2.5m, 4, "Rui", "5/3/2026");
+            PdtTables.Run(PdtTables.Sales, PdtTables.Guias, PdtTables.Proformas);
+            PdtTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026");
+            PdtTables.AddLine("Sales", "0000002", "B1", "Bread", 2.5m, 4, "Rui", "5/3/2026");
 
             Assert.False(sale.IsInvoice("0000001"));
             Assert.True(sale.MarkProcessAsInvoice("0000001"));
@@ -112,7 +55,7 @@ namespace Tests
             new Properts().Set_String(key.Invoice, "0000001");
             Assert.True(sale.DeleteInvoice());
             Assert.False(sale.InvoiceExist("0000001"));
-            SalesTables.AddLine("Sales", "0000003", "A1", "Water", 10m, 1, "Ana", "6/3/2026");
+            PdtTables.AddLine("Sales", "0000003", "A1", "Water", 10m, 1, "Ana", "6/3/2026");
             Assert.True(sale.Erase());
             Assert.Equal("0000001", sale.InvoiceNext());
         }
@@ -120,11 +63,11 @@ namespace Tests
         [Fact]
         public void Sales_load_by_month_customer_date_and_invoice_and_keep_the_tax_and_discount_of_the_invoice()
         {
-            SalesTables.Create();
-            SalesTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026", "16% Not included", "10%");
-            SalesTables.AddLine("Sales", "0000001", "B1", "Bread", 2.5m, 4, "Ana", "5/3/2026", "16% Not included", "10%");
-            SalesTables.AddLine("Sales", "0000002", "A1", "Water", 10m, 1, "Rui", "6/3/2026");
-            SalesTables.AddLine("Sales", "0000003", "B1", "Bread", 2.5m, 2, "Rui", "7/2/2026");
+            PdtTables.Run(PdtTables.Sales, PdtTables.Guias, PdtTables.Proformas);
+            PdtTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026", "16% Not included", "10%");
+            PdtTables.AddLine("Sales", "0000001", "B1", "Bread", 2.5m, 4, "Ana", "5/3/2026", "16% Not included", "10%");
+            PdtTables.AddLine("Sales", "0000002", "A1", "Water", 10m, 1, "Rui", "6/3/2026");
+            PdtTables.AddLine("Sales", "0000003", "B1", "Bread", 2.5m, 2, "Rui", "7/2/2026");
 
             sale.LoadByMonth(3);
             Assert.Equal(3, Rows(sale));
@@ -153,12 +96,12 @@ namespace Tests
         [Fact]
         public void Reports_sum_the_invoices_proformas_and_delivery_notes_of_the_month()
         {
-            SalesTables.Create();
-            SalesTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026");
-            SalesTables.AddLine("Sales", "0000001", "B1", "Bread", 2.5m, 4, "Ana", "5/3/2026");
-            SalesTables.AddLine("Sales", "0000002", "A1", "Water", 10m, 1, "Rui", "6/3/2026");
-            SalesTables.AddLine("Proformas", "0000001", "A1", "Water", 10m, 2, "Ana", "5/3/2026");
-            SalesTables.AddLine("Guias", "0000001", "B1", "Bread", 2.5m, 6, "Rui", "6/3/2026");
+            PdtTables.Run(PdtTables.Sales, PdtTables.Guias, PdtTables.Proformas);
+            PdtTables.AddLine("Sales", "0000001", "A1", "Water", 10m, 3, "Ana", "5/3/2026");
+            PdtTables.AddLine("Sales", "0000001", "B1", "Bread", 2.5m, 4, "Ana", "5/3/2026");
+            PdtTables.AddLine("Sales", "0000002", "A1", "Water", 10m, 1, "Rui", "6/3/2026");
+            PdtTables.AddLine("Proformas", "0000001", "A1", "Water", 10m, 2, "Ana", "5/3/2026");
+            PdtTables.AddLine("Guias", "0000001", "B1", "Bread", 2.5m, 6, "Rui", "6/3/2026");
             Properts settings = new Properts();
             settings.Set_String(key.ReportDate, "3");
             settings.Set_String("Customer", "Ana");
