@@ -358,6 +358,9 @@ namespace LocalLibrary
                     System.Windows.MessageBox.Show(fx);
                 }
             };
+
+            if (printDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                printDocument.Print();
         }
         #endregion
 
@@ -503,9 +506,9 @@ namespace LocalLibrary
 
                             while (Customer.loader.Read())
                             {
-                                itens = itens + int.Parse(Customer.loader.GetString(6));
-                                netAmountMulti = netAmountMulti + (decimal.Parse(Customer.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * int.Parse(Customer.loader.GetString(6)));
-                                daysClient = Tool.ShortStringMonthDate(Customer.loader.GetString(7));
+                                itens = itens + Customer.loader.GetInt32(6);
+                                netAmountMulti = netAmountMulti + (decimal.Parse(Customer.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * Customer.loader.GetInt32(6));
+                                daysClient = Tool.ShortStringMonthDate(Customer.loader.GetString(9));
 
                                 time = Customer.loader["PaymentMethod"].ToString();
                                 PaymentAmount0 = Customer.loader["PaymentAmount"].ToString();
@@ -695,6 +698,9 @@ namespace LocalLibrary
                     System.Windows.MessageBox.Show(fx);
                 }
             };
+
+            if (printDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                printDocument.Print();
         }
         #endregion
 

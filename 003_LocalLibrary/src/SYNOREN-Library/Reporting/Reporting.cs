@@ -262,11 +262,11 @@ namespace LocalLibrary {
 
                 int contLinha = 1;
 
-                if (Prt2.Get_String(key.ReportType) == "DailyProforma")
+                if (Prt2.Get_String(key.ReportType) == "DailyProformas")
                 {
                     Sale.LoadProformasByDate(Prt2.Get_String(key.ReportDate));
                 }
-                if (Prt2.Get_String(key.ReportType) == "MontlyProforma")
+                if (Prt2.Get_String(key.ReportType) == "MontlyProformas")
                 {
                     Sale.LoadProformasByMonth(int.Parse(Prt2.Get_String(key.ReportDate)));
                 }
@@ -370,11 +370,11 @@ namespace LocalLibrary {
 
                 int contLinha = 1;
 
-                if (Prt2.Get_String(key.ReportType) == "DailyGuia")
+                if (Prt2.Get_String(key.ReportType) == "DailyGuias")
                 {
                     Sale.LoadGuiasByDate(Prt2.Get_String(key.ReportDate));
                 }
-                if (Prt2.Get_String(key.ReportType) == "MontlyGuia")
+                if (Prt2.Get_String(key.ReportType) == "MontlyGuias")
                 {
                     Sale.LoadGuiasByMonth(int.Parse(Prt2.Get_String(key.ReportDate)));
                 }
