@@ -173,6 +173,22 @@ namespace Tests
         }
 
         [Fact]
+        public void A_stock_list_longer_than_a_page_prints_each_item_once_and_ends()
+        {
+            PdtTables.Run(PdtTables.Items);
+            string[] names = Enumerable.Range(1, 55).Select(i => "Item" + i).ToArray();
+            foreach (string name in names)
+                PdtTables.AddItem("C" + name, "Food", name, "bag", 10m, 15m, 2, "Acme", "-", "5/3/2026", "Retail", 0, "Main", 0);
+            string text = Printed(1, () => Assert.True(System.Threading.Tasks.Task.Run(() => report.PrintStockReport(null, Printer)).Wait(60000)))[0];
+            // listed by name (Item1, Item10, ..., Item19, Item2, ...), not by Id: 40 rows on the first page (the first 31 on the
+            // A4 sheet), the other 15 on the second, numbered anew
+            string[] listed = names.OrderBy(name => name, StringComparer.Ordinal).ToArray();
+            Assert.Contains("1 Item46 2 Items", text);
+            foreach (string name in listed.Take(31).Concat(listed.Skip(40)))
+                Assert.Single(Regex.Matches(text, @"\b" + name + @"\b"));
+        }
+
+        [Fact]
         public void The_receipt_and_the_barcode_sheets_print()
         {
             Directory.CreateDirectory("barcodes");

@@ -27,6 +27,7 @@ namespace LocalLibrary
         public void SalesMonthPrint(string time)
         {
             PrintDialog printDialog = new PrintDialog();
+            printedContents = "";
 
             PrintDocument printDocument = new PrintDocument();
 
@@ -373,6 +374,7 @@ namespace LocalLibrary
         public void SalesCustomPrint(SelectedDatesCollection dates)
         {
             PrintDialog printDialog = new PrintDialog();
+            printedContents = "";
 
             PrintDocument printDocument = new PrintDocument();
 

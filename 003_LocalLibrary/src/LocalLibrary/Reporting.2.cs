@@ -271,6 +271,7 @@ namespace LocalLibrary
                 if (Prt2.Get_String(key.ReportType) == "MontlyInvoices") { Sale.LoadByMonth(int.Parse(Prt2.Get_String(key.ReportDate))); }
                 foreach (string concatenedInvoices in Invoices())
                 {
+                    if (printedContents.Contains(";" + concatenedInvoices + ";")) continue;
                     decimal TotalCost = 0;
                     int TotalItems = 0;
                     string nameCustomer = "";
@@ -294,6 +295,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(rDate, font9, blackBrush, new PointF(748, yPosition));
                     yPosition += 15;
                     e.Graphics.DrawLine(pen_5, 10, yPosition, 835, yPosition);
+                    printedContents += concatenedInvoices + ";";
                     #region
                     count++;
                     if (count < 50)
@@ -379,6 +381,7 @@ namespace LocalLibrary
                 int readLine = 1;
                 foreach (string concatenedInvoices in CustomerInvoices())
                 {
+                    if (printedContents.Contains(";" + concatenedInvoices + ";")) continue;
                     decimal TotalCost = 0;
                     int TotalItems = 0;
                     string rDate = "";
@@ -399,6 +402,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(Tool.StringMonthDate(rDate), font9, blackBrush, new PointF(450, yPosition));
                     yPosition += 15;
                     e.Graphics.DrawLine(pen_5, 10, yPosition, 600, yPosition);
+                    printedContents += concatenedInvoices + ";";
                     #region
                     count++;
                     if (count < 50)

@@ -95,6 +95,7 @@ namespace LocalLibrary
         public void PrintSuppliyerExtractFromDays(System.Windows.Controls.SelectedDatesCollection dates)
         {
             System.Drawing.Printing.PrintDocument pd = new PrintDocument();
+            printedContents = "";
 
             pd.PrintPage += delegate (object sender, System.Drawing.Printing.PrintPageEventArgs e)
             {
@@ -331,6 +332,7 @@ namespace LocalLibrary
         public void PrintSuppliyerExtractFromMonth(string time)
         {
             PrintDocument pd = new PrintDocument();
+            printedContents = "";
 
             pd.PrintPage += delegate (object sender, System.Drawing.Printing.PrintPageEventArgs e)
             {

@@ -144,6 +144,7 @@ namespace LocalLibrary
         {
             Tool.Library();
             LTool.Library();
+            printedContents = "";
             try
             {
                 using (PrintDocument documento = new PrintDocument())
@@ -336,6 +337,7 @@ namespace LocalLibrary
 
             Tool.Library();
             LTool.Library();
+            printedContents = "";
             try
             {
                 using (PrintDocument documento = new PrintDocument())

@@ -262,6 +262,7 @@ namespace LocalLibrary
                 Iten.Load(null, null);
                 while (Iten.loader.Read())
                 {
+                    if (printedContents.Contains(";" + Iten.loader.GetInt32(0) + ";")) continue;
                     string code = "";
                     string designation = "";
                     string in_store = "";
@@ -324,6 +325,7 @@ namespace LocalLibrary
 
                     y += 15;
                     e.Graphics.DrawLine(penn2, 10, y, 835, y);
+                    printedContents += Iten.loader.GetInt32(0) + ";";
 
                     lim++;
                     if (lim >= 50)

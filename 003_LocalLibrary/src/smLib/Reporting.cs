@@ -354,6 +354,7 @@ namespace LocalLibrary
                     Sale.RLoad(tmpInvoice);
                     while (Sale.loader.Read())
                     {
+                        if (printedContents.Contains(";" + Sale.loader.GetInt32(0) + ";")) continue;
                         string tmpItemValue = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null)), Sale.loader.GetInt32(6)).ToString(LTool.QuerencyL);
 
                         e.Graphics.DrawLine(p2, 10, yy, 835, yy);
@@ -366,6 +367,7 @@ namespace LocalLibrary
                         e.Graphics.DrawString(Sale.loader.GetString(9), printFont2, BrushBlack, new PointF(748, yy));
                         yy = yy + 15;
                         e.Graphics.DrawLine(p2, 10, yy, 835, yy);
+                        printedContents += Sale.loader.GetInt32(0) + ";";
                         
                         iPrint++;
                         if (iPrint >= 50)
@@ -380,6 +382,7 @@ namespace LocalLibrary
                             break;
                         }
                     }
+                    if (e.HasMorePages) break;
                 }
 
                 FinishSalesShortReportPage(e);
@@ -497,6 +500,7 @@ namespace LocalLibrary
 
                 while (Sale.loader.Read())
                 {
+                    if (printedContents.Contains(";" + Sale.loader.GetInt32(0) + ";")) continue;
                     string tmpItemValue = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null)), Sale.loader.GetInt32(6)).ToString(LTool.QuerencyL);
 
                     e.Graphics.DrawLine(p2, 10, yy, 835, yy);
@@ -509,6 +513,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(Sale.loader.GetString(9), printFont2, BrushBlack, new PointF(748, yy));
                     yy = yy + 15;
                     e.Graphics.DrawLine(p2, 10, yy, 835, yy);
+                    printedContents += Sale.loader.GetInt32(0) + ";";
 
                     iPrint++;
                     if (iPrint >= 50)

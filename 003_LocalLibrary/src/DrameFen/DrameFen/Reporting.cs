@@ -77,6 +77,7 @@ namespace LocalLibrary
         {
             Tool.Library();
             LTool.Library();
+            printedContents = ";";
             if (ItensList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
@@ -104,6 +105,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             resumePage = true;
+            printedContents = ";";
             if (ItensList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
@@ -130,6 +132,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             resumePage = true;
+            printedContents = ";";
             if (invoicesList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
@@ -159,6 +162,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             resumePage = true;
+            printedContents = ";";
             if (invoicesList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
@@ -187,6 +191,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             resumePage = true;
+            printedContents = ";";
             if (invoicesList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())
@@ -247,6 +252,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             resumePage = true;
+            printedContents = ";";
             if (customerList == null)
             {
                 using (PrintDocument pd = new System.Drawing.Printing.PrintDocument())

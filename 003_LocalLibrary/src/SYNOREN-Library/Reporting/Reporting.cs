@@ -273,6 +273,7 @@ namespace LocalLibrary {
 
                 foreach (string invoice in Proformas())
                 {
+                    if (printedContents.Contains(";" + invoice + ";")) continue;
 
                     decimal total = new decimal();
                     int qty = 0;
@@ -303,6 +304,7 @@ namespace LocalLibrary {
 
                     y += 15;
                     e.Graphics.DrawLine(greyPen, 10, y, 835, y);
+                    printedContents += invoice + ";";
 
                     count++;
                     if (count >= 50) { e.HasMorePages = true; break; }
@@ -381,6 +383,7 @@ namespace LocalLibrary {
 
                 foreach (string invoice in Guias())
                 {
+                    if (printedContents.Contains(";" + invoice + ";")) continue;
 
                     decimal total = new decimal();
                     int qty = 0;
@@ -411,6 +414,7 @@ namespace LocalLibrary {
 
                     y += 15;
                     e.Graphics.DrawLine(greyPen, 10, y, 835, y);
+                    printedContents += invoice + ";";
 
                     count++;
                     if (count >= 50) { e.HasMorePages = true; break; }

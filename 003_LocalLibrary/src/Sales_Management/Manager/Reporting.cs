@@ -81,6 +81,7 @@ namespace LocalLibrary
                 Iten.Load( "", "" );
                 while ( Iten.loader.Read() )
                 {
+                    if ( printedContents.Contains( ";" + Iten.loader.GetInt32( 0 ) + ";" ) ) continue;
 
 
                     string Iten_Name = "";
@@ -151,6 +152,7 @@ namespace LocalLibrary
                     vPos += 15;
 
                     e.Graphics.DrawLine( blackPen1, 10, vPos, 835, vPos );
+                    printedContents += ";" + Iten.loader.GetInt32( 0 ) + ";";
 
                     LF++;
                     if ( LF < 50 )
@@ -174,6 +176,7 @@ namespace LocalLibrary
                         break;
                     }
                 }
+                if ( !e.HasMorePages ) printedContents = ";";
 
                 Footer( ref e );
             }
