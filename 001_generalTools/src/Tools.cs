@@ -69,12 +69,17 @@ namespace generalTools
 
         public bool IsMonth(string month)
         {
-            if (string.IsNullOrWhiteSpace(month))
-                return false;
+            return MonthByName(month) > 0;
+        }
+
+        //Month number of a full or short month name; 0 if none
+        private int MonthByName(string month)
+        {
+            string[] full = MonthNames(true), shortNames = MonthNames(false);
             for (int m = 1; m <= 12; m++)
-                if (string.Equals(month.Trim(), MonthNames(true)[m], StringComparison.OrdinalIgnoreCase) || string.Equals(month.Trim(), MonthNames(false)[m], StringComparison.OrdinalIgnoreCase))
-                    return true;
-            return false;
+                if (string.Equals(month?.Trim(), full[m], StringComparison.OrdinalIgnoreCase) || string.Equals(month?.Trim(), shortNames[m], StringComparison.OrdinalIgnoreCase))
+                    return m;
+            return 0;
         }
 
         //Month number of a number ("3"), a month name ("March", "Mar") or a date ("5/3/2024"); 0 if none
@@ -85,10 +90,8 @@ namespace generalTools
             month = month.Trim();
             if (int.TryParse(month, out int number))
                 return number;
-            for (int m = 1; m <= 12; m++)
-                if (string.Equals(month, MonthNames(true)[m], StringComparison.OrdinalIgnoreCase) || string.Equals(month, MonthNames(false)[m], StringComparison.OrdinalIgnoreCase))
-                    return m;
-            return ToDate(month)?.Month ?? 0;
+            int byName = MonthByName(month);
+            return byName > 0 ? byName : ToDate(month)?.Month ?? 0;
         }
 
         public int PreviousMonth(string month)
