@@ -49,6 +49,8 @@ namespace Tests
             Assert.Equal("Adm;FullAccess;Reports;", security.Privilegies());   // each privilege ends with ";"
 
             Assert.True(security.Add("ana", "a1", "a1", "Sales;"));
+            Assert.True(security.IsAdmin("admin"));
+            Assert.False(security.IsAdmin("ana"));   // the admin's FullAccess is not ana's
             Assert.False(security.Add("bob", "b", "b", "Adm;"));
             Assert.Equal("It's only allowed one (1) Admin", security.fx);
             Assert.True(security.AddNewPrivilegies("ana", "Reports"));
@@ -69,6 +71,7 @@ namespace Tests
             Assert.Null(security.CurrentUser());
             Assert.True(security.Login("ana", "a2"));
             Assert.False(security.IsAdmin());
+            Assert.False(security.AddNewPrivilegies("ana", "Adm"));   // only the admin grants privileges
             Assert.Null(security.Password("admin"));
             Assert.True(security.Erase());
             Assert.Empty(security.Users());

@@ -200,8 +200,8 @@ namespace LocalLibrary
                     string it_desc = Sale.loader.GetString(3); // description
                     int it_qt = Sale.loader.GetInt32(6);
 
-                    decimal it_up = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).
-                        Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency),null)), Sale.loader.GetInt32(6));
+                    decimal it_up = decimal.Parse(Sale.loader.GetString(5).
+                        Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency),null));
 
                     decimal it_up_by_q = it_up * it_qt;
 
@@ -522,8 +522,8 @@ namespace LocalLibrary
                         string it_desc = Sale.loader.GetString(3); // description
                         int it_qt = Sale.loader.GetInt32(6);
 
-                        decimal it_up = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).
-                            Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null)), Sale.loader.GetInt32(6));
+                        decimal it_up = decimal.Parse(Sale.loader.GetString(5).
+                            Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null));
 
                         decimal it_up_by_q = it_up * it_qt;
 

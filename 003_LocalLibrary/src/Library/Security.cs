@@ -234,9 +234,9 @@ namespace LocalLibrary
                 {
                     myconnection.Open();
 
-                    var Select = "SELECT * FROM " + "Users" + " WHERE " + "UserName" + " = " + "@user" + " AND "
+                    var Select = "SELECT * FROM " + "Users" + " WHERE " + "UserName" + " = " + "@user" + " AND ("
                                  + "Privilegies" + " LIKE " + "'%" + isAdministrator + "%'" + " OR " + "Privilegies"
-                                 + " LIKE " + "'%" + haveFullAcess + "%'";
+                                 + " LIKE " + "'%" + haveFullAcess + "%')";
                     using (var cmd = new SQLiteCommand(Select, myconnection))
                     {
                         cmd.Parameters.AddWithValue("@user", user);
@@ -588,7 +588,7 @@ namespace LocalLibrary
         {
             try
             {
-                if (!IsAdmin(user))
+                if (!IsAdmin())
                 {
                     fx = "Invalid operation";
                     return false;
@@ -659,7 +659,7 @@ namespace LocalLibrary
         {
             try
             {
-                if (!IsAdmin(user))
+                if (!IsAdmin())
                 {
                     fx = "Invalid operation";
                     return false;

@@ -125,7 +125,7 @@ namespace LocalLibrary
                     {
                         string prod = Sale.loader.GetString(3);
                         int qt = Sale.loader.GetInt32(6);
-                        decimal unit = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")), Sale.loader.GetInt32(6));
+                        decimal unit = decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), ""));
                         decimal total = unit * qt;
                         total2 += total;
                         TaxRegime_ = Sale.loader["TaxRegime"].ToString();

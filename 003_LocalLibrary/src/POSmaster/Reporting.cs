@@ -218,7 +218,7 @@ namespace LocalLibrary
                     string Name = Sale.loader.GetString(3);
 
                     int Quantity = Sale.loader.GetInt32(6);
-                    decimal unitPice = Tool.Business_TotalPrice(decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null)), Sale.loader.GetInt32(6));
+                    decimal unitPice = decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null));
                     decimal price = unitPice * Quantity;
 
                     totalAmount += price;

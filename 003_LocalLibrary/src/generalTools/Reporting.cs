@@ -149,7 +149,7 @@ namespace LocalLibrary
                         int quantity = Sale.loader.GetInt32(6);
                         decimal price_u = decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null));
                         decimal price_us = price_u;
-                        decimal price_t = Tool.Business_TotalPrice(price_us, Sale.loader.GetInt32(6));
+                        decimal price_t = price_us;
                         decimal price = price_t * quantity;
                         subtotal += price;
                         _taxRegimeP = Sale.loader["TaxRegime"].ToString();
@@ -355,7 +355,7 @@ namespace LocalLibrary
                         string description = Sale.loader.GetString(3);
                         int quantity = Sale.loader.GetInt32(6);
                         decimal price_u = decimal.Parse(Sale.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), null));
-                        decimal price_t = Tool.Business_TotalPrice(price_u, Sale.loader.GetInt32(6));
+                        decimal price_t = price_u;
                         decimal price = price_t * quantity;
                         subtotal += price;
                         _taxRegimeP = Sale.loader["TaxRegime"].ToString();

@@ -138,7 +138,7 @@ namespace LocalLibrary {
                         /* ANALIZE */
                         string itemCode = Sale.loader.GetString(3);
                         int qty = Sale.loader.GetInt32(6);
-                        decimal priceUnit = Tool.Business_TotalPrice(decimal.Parse((Sale.loader.GetString(5).Replace(Tool.o, "")).Replace(Prt.Get_String(key.Currency), null)), Sale.loader.GetInt32(6));
+                        decimal priceUnit = decimal.Parse((Sale.loader.GetString(5).Replace(Tool.o, "")).Replace(Prt.Get_String(key.Currency), null));
                         decimal priceTotal = (priceUnit * qty);
                         Fsubtotal = Fsubtotal + priceTotal;
 

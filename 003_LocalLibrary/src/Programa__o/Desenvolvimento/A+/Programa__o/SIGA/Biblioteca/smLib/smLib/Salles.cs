@@ -2296,7 +2296,7 @@ namespace LocalLibrary
 
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT Supliyer, SUM(Price) AS TotalSpent FROM Sales WHERE " + time + " GROUP BY Supliyer ORDER BY TotalSpent DESC";
+                Cmd.CommandText = "SELECT Supliyer, SUM(Price * Quantit) AS TotalSpent FROM Sales WHERE " + time + " GROUP BY Supliyer ORDER BY TotalSpent DESC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
 
@@ -2325,7 +2325,7 @@ namespace LocalLibrary
                 }
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT Name, SUM(Price) AS MostSold FROM Sales WHERE " + time + " GROUP BY Name ORDER BY MostSold DESC";
+                Cmd.CommandText = "SELECT Name, SUM(Price * Quantit) AS MostSold FROM Sales WHERE " + time + " GROUP BY Name ORDER BY MostSold DESC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
 
@@ -2354,7 +2354,7 @@ namespace LocalLibrary
                 }
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT Name, SUM(Price) AS MostSold FROM Sales WHERE " + time + " GROUP BY Name ORDER BY MostSold ASC";
+                Cmd.CommandText = "SELECT Name, SUM(Price * Quantit) AS MostSold FROM Sales WHERE " + time + " GROUP BY Name ORDER BY MostSold ASC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
 
@@ -2383,7 +2383,7 @@ namespace LocalLibrary
                 }
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT Category, SUM(Price) AS TotalSales FROM Sales WHERE " + time + " GROUP BY Category ORDER BY TotalSales ASC";
+                Cmd.CommandText = "SELECT Category, SUM(Price * Quantit) AS TotalSales FROM Sales WHERE " + time + " GROUP BY Category ORDER BY TotalSales ASC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
                 return true;
@@ -2477,7 +2477,7 @@ namespace LocalLibrary
                 using (SQLiteConnection Conn = new SQLiteConnection(OpenConnection()))
                 {
                     Conn.Open();
-                    string query = "SELECT SaleDate, SUM(Price) AS CurrentSales FROM Sales WHERE SaleDate LIKE '%/" + Tool.monthNumber(time).ToString() + "/%' GROUP BY SaleDate ORDER BY CurrentSales ASC";
+                    string query = "SELECT SaleDate, SUM(Price * Quantit) AS CurrentSales FROM Sales WHERE SaleDate LIKE '%/" + Tool.monthNumber(time).ToString() + "/%' GROUP BY SaleDate ORDER BY CurrentSales ASC";
                     using (SQLiteCommand cmd = new SQLiteCommand(query, Conn))
                     {
                         using (SQLiteDataReader reader = cmd.ExecuteReader())
@@ -2493,7 +2493,7 @@ namespace LocalLibrary
                             }
                         }
                     }
-                    query = "SELECT SaleDate, SUM(Price) AS PrevoiusTimeSales FROM Sales WHERE SaleDate LIKE '%/" + Tool.PreviousMonth(time).ToString() + "/%' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
+                    query = "SELECT SaleDate, SUM(Price * Quantit) AS PrevoiusTimeSales FROM Sales WHERE SaleDate LIKE '%/" + Tool.PreviousMonth(time).ToString() + "/%' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
                     using (SQLiteCommand cmd = new SQLiteCommand(query, Conn))
                     {
                         using (SQLiteDataReader reader = cmd.ExecuteReader())
@@ -2530,7 +2530,7 @@ namespace LocalLibrary
                     string finalDate = date.Day.ToString() + "/" + date.Month.ToString() + "/" + date.Year.ToString();
                     Cmd = Conn.CreateCommand();
                     Cmd = Conn.CreateCommand();
-                    Cmd.CommandText = "SELECT SaleDate, SUM(Price) AS CurrentSales FROM Sales WHERE SaleDate = '" + finalDate + "' GROUP BY SaleDate ORDER BY CurrentSales ASC";
+                    Cmd.CommandText = "SELECT SaleDate, SUM(Price * Quantit) AS CurrentSales FROM Sales WHERE SaleDate = '" + finalDate + "' GROUP BY SaleDate ORDER BY CurrentSales ASC";
                     loader = Cmd.ExecuteReader();
                     while (loader.Read())
                     {
@@ -2543,7 +2543,7 @@ namespace LocalLibrary
                     }
 
                     Cmd = Conn.CreateCommand();
-                    Cmd.CommandText = "SELECT SaleDate, SUM(Price) AS PrevoiusTimeSales FROM Sales WHERE SaleDate = '" + finalDate + "' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
+                    Cmd.CommandText = "SELECT SaleDate, SUM(Price * Quantit) AS PrevoiusTimeSales FROM Sales WHERE SaleDate = '" + finalDate + "' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
                     loader = Cmd.ExecuteReader();
                     while (loader.Read())
                     {
@@ -2641,7 +2641,7 @@ namespace LocalLibrary
                 }
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT Customer, SUM(Price) AS TotalPurchases FROM Sales WHERE " + time + " GROUP BY Customer ORDER BY TotalPurchases ASC";
+                Cmd.CommandText = "SELECT Customer, SUM(Price * Quantit) AS TotalPurchases FROM Sales WHERE " + time + " GROUP BY Customer ORDER BY TotalPurchases ASC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
                 return true;
@@ -2705,7 +2705,7 @@ namespace LocalLibrary
                 }
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT PaymentMethod, SUM(Price) AS TotalSales FROM Sales WHERE " + time + " GROUP BY PaymentMethod ORDER BY TotalSales ASC";
+                Cmd.CommandText = "SELECT PaymentMethod, SUM(Price * Quantit) AS TotalSales FROM Sales WHERE " + time + " GROUP BY PaymentMethod ORDER BY TotalSales ASC";
                 Cmd.Parameters.AddWithValue("@time", saleDate);
                 loader = Cmd.ExecuteReader();
                 return true;
@@ -2794,7 +2794,7 @@ namespace LocalLibrary
                 using (SQLiteConnection Conn = new SQLiteConnection(OpenConnection()))
                 {
                     Conn.Open();
-                    string query = "SELECT Id, SUM(Price) AS TotalSales FROM Sales WHERE " + time + " ORDER BY TotalSales";
+                    string query = "SELECT Id, SUM(Price * Quantit) AS TotalSales FROM Sales WHERE " + time + " ORDER BY TotalSales";
                     using (SQLiteCommand cmd = new SQLiteCommand(query, Conn))
                     {
                         cmd.Parameters.AddWithValue("@time", saleDate);
@@ -2823,7 +2823,7 @@ namespace LocalLibrary
                     string finalDate = date.Day.ToString() + "/" + date.Month.ToString() + "/" + date.Year.ToString();
                     Cmd = Conn.CreateCommand();
 
-                    Cmd.CommandText = "SELECT Id, SUM(Price) AS TotalSales FROM Sales WHERE SaleDate = '" + finalDate + "' ORDER BY TotalSales";
+                    Cmd.CommandText = "SELECT Id, SUM(Price * Quantit) AS TotalSales FROM Sales WHERE SaleDate = '" + finalDate + "' ORDER BY TotalSales";
                     loader = Cmd.ExecuteReader();
                     loader.Read();
                     total = total + decimal.Parse(loader["TotalSales"].ToString().Replace(Tool.o, Tool.r));
