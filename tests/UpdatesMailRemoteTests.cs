@@ -72,9 +72,9 @@ namespace Tests
             settings.Set_String("AutoReportSenderMailTo", "ana@example.com; rui@example.com");
             settings.Set_String("SoftwareName", "PosWare");
             settings.Set_String("CompanyName", "Loja Ana");
-            // the templates are named with Windows separators, which here are part of the file name
-            File.WriteAllText(@"templates\pt\mail-templates-1\stocklowLevelWarning.html", "<p>Stock of {{recipientName}}</p>");
-            File.WriteAllText(@"templates\pt\mail-templates-2\stocklowLevelWarning.txt", "Stock of {{recipientName}}");
+            // the code names the shipped templates with Windows separators, which here are part of a file name: copy them to those names
+            foreach (string template in new[] { @"templates\pt\mail-templates-1\stocklowLevelWarning.html", @"templates\pt\mail-templates-2\stocklowLevelWarning.txt" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, template.Replace('\\', '/')), template);
 
             Emails emails = new Emails();
             // the SMTP server is fixed in the class (no setting names it): point it at this machine's server
@@ -88,7 +88,8 @@ namespace Tests
             Assert.True(emails.SendLowStockEmailReport(1));
             string mail = Assert.Single(ReceivedMails());
             Assert.Contains("To: ana@example.com, rui@example.com", mail);
-            Assert.Contains("Stock of Loja Ana", mail);
+            Assert.Contains("Caro(a) Loja Ana,", mail);
+            Assert.DoesNotContain("{{", mail);
         }
 
         static void Set(Emails emails, string field, object value)
