@@ -57,8 +57,9 @@ namespace generalTools
                 {
                     MessageBox.Show(latestVersion);
                     newVersion = latestVersion;
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception xx) {
                 MessageBox.Show(xx.ToString());
