@@ -117,7 +117,9 @@ namespace generalTools
                 foreach (string file in Directory.GetFiles(tmpFolder, "*", SearchOption.AllDirectories))
                 {
                     FileInfo fileInfo = new FileInfo(file);
-                    fileInfo.CopyTo(path + fileInfo.Name, true);
+                    string target = file.Replace(name, null).Replace(tmpFolder, null);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    fileInfo.CopyTo(target, true);
                 }
 
                 try { Directory.Delete(tmpFolder, true); }
