@@ -516,7 +516,7 @@ namespace GeneralLibrary
                     }
                 }
 
-                if (activity == "4")
+                if (activity == "3" || activity == "4")
                 {
                     while (this.loader.Read())
                     {
