@@ -493,9 +493,9 @@ namespace GeneralLibrary
                 loader = Cmd.ExecuteReader();
                 while (loader.Read())
                 {
-                    if (!Datas.Contains(loader.GetString(8)))
+                    if (!Datas.Contains(loader.GetString(9)))
                     {
-                        Datas[iter] = loader.GetString(8);
+                        Datas[iter] = loader.GetString(9);
                         iter++;
                     }
                 }
@@ -508,9 +508,9 @@ namespace GeneralLibrary
                 loader = Cmd.ExecuteReader();
                 while (loader.Read())
                 {
-                    if (!Datas.Contains(loader.GetString(8)))
+                    if (!Datas.Contains(loader.GetString(9)))
                     {
-                        Datas[iter] = loader.GetString(8);
+                        Datas[iter] = loader.GetString(9);
                         iter++;
                     }
                 }
