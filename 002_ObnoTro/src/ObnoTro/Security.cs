@@ -41,6 +41,8 @@ namespace GeneralLibrary
                     Cmd.ExecuteNonQuery();
                     Cmd.CommandText = "CREATE TABLE Security (Lock BOOLEAN, A VARCHAR, B VARCHAR, C VARCHAR);";
                     Cmd.ExecuteNonQuery();
+                    Cmd.CommandText = "INSERT INTO Security (Lock) VALUES (0);";
+                    Cmd.ExecuteNonQuery();
                     return true;
                 }
             }
@@ -89,7 +91,7 @@ namespace GeneralLibrary
                     Cmd = Conn.CreateCommand();
                     Cmd.CommandText = "SELECT * FROM Users WHERE Privilegies='" + Privilegies()[2] + "'";
                     loader = Cmd.ExecuteReader();
-                    if (loader.Read())
+                    if (privilegies == Privilegies()[2] && loader.Read())
                     {
                         fx = "Apenas pode existir um Administrador";
                         return false;
