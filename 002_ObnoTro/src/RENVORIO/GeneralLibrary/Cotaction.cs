@@ -114,7 +114,7 @@ namespace GeneralLibrary {
                 Cmd.Parameters.AddWithValue("@name", name);
                 Cmd.Parameters.AddWithValue("@unit", unit);
                 Cmd.Parameters.AddWithValue("@price", price);
-                Cmd.Parameters.AddWithValue("@quantit", quantit);
+                Cmd.Parameters.AddWithValue("@quantit", int.Parse(quantit.Replace(LTool.o, "")));
                 Cmd.Parameters.AddWithValue("@custumer", custumer);
                 Cmd.Parameters.AddWithValue("@supliyer", GI.SupliyerName(code));
                 Cmd.Parameters.AddWithValue("@date", date);
@@ -351,8 +351,8 @@ namespace GeneralLibrary {
                 Cmd.CommandText = "SELECT * FROM Cotactios";
                 loader = Cmd.ExecuteReader();
                 while (loader.Read()) {
-                    if (!vs.Contains(loader.GetString(8))) {
-                        vs[cnt] = loader.GetString(8);
+                    if (!vs.Contains(loader.GetString(9))) {
+                        vs[cnt] = loader.GetString(9);
                         cnt++;
                     }
                 }
@@ -362,8 +362,8 @@ namespace GeneralLibrary {
                 Cmd.CommandText = "SELECT * FROM Cotactios";
                 loader = Cmd.ExecuteReader();
                 while (loader.Read()) {
-                    if (!vs.Contains(loader.GetString(8))) {
-                        vs[cnt] = loader.GetString(8);
+                    if (!vs.Contains(loader.GetString(9))) {
+                        vs[cnt] = loader.GetString(9);
                         cnt++;
                     }
                 }
