@@ -548,7 +548,7 @@ namespace GeneralLibrary
                 }
 
 
-                items_category = new string[indice + 1];
+                items_category = new string[indice + (items_category.Contains("Consumivel") ? 0 : 1)];
                 indice = 1;
                 items_category[0] = "Consumivel";
 
@@ -811,7 +811,7 @@ namespace GeneralLibrary
                 }
                 else
                 {
-                    if (seldItems >= loader.GetInt32(7))
+                    if (seldItems > loader.GetInt32(7))
                     { fx = "Nao tem " + loader.GetString(3) + " suficiente"; return false; }
                 }
 
