@@ -86,6 +86,7 @@ namespace GeneralLibrary
                 Cmd.Parameters.AddWithValue("@date", date ?? "");
                 Cmd.Parameters.AddWithValue("@time", Tool.CurrentTime() ?? "");
                 Cmd.ExecuteNonQuery();
+                Reset(null, null);
                 #endregion
                 return true;
             }
