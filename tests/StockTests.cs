@@ -66,7 +66,7 @@ namespace Tests
             Assert.Equal(new[] { "Padaria", "Ferragens" }, quotation.Supliyers(null, null, null, null, null));
             Assert.Equal(new[] { "5/3/2026", "6/3/2026" }, quotation.Dates());
             Assert.Equal(new[] { "5/March/2026", "6/March/2026" }, quotation.StringDates());
-            Assert.Equal("C100", quotation.Codes()[0]);
+            Assert.Equal(new[] { "C100" }, quotation.Codes());
 
             Assert.True(quotation.Remove(hammer));
             Assert.Single(quotation.Cotactios());

@@ -201,7 +201,7 @@ namespace LocalLibrary
                 Cmd.Parameters.AddWithValue("@name", name);
                 Cmd.Parameters.AddWithValue("@unit", unit);
                 Cmd.Parameters.AddWithValue("@price", price);
-                Cmd.Parameters.AddWithValue("@quantit", int.Parse(quantit));
+                Cmd.Parameters.AddWithValue("@quantit", int.Parse(quantit.Replace(LTool.o, "")));
                 Cmd.Parameters.AddWithValue("@custumer", custumer);
                 Cmd.Parameters.AddWithValue("@supliyer", Item.Supliyer(code));
                 Cmd.Parameters.AddWithValue("@date", date);
@@ -667,6 +667,7 @@ namespace LocalLibrary
                         i += 1;
                     }
                 }
+                data = data.Take(i).ToArray();
 
 
                 Reset(null, null);
