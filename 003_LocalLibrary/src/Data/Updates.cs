@@ -128,7 +128,8 @@ namespace LocalLibrary
             }
             catch (Exception)
             {
-
+                RemoveUpdateTool();
+                return;
             }
 
             generalTools.Systems Systen = new generalTools.Systems();
