@@ -203,7 +203,7 @@ namespace Tests
                 report.BarCodes(7, Printer, false, 5);
             });
             Assert.Contains("Taxpayer:400123 TEL:840000000 DOC#:FR Loja 003", pages[0]);
-            Assert.Contains("Water x2 30.00 Rice x1 150.00 Total Qty of Items: 3 Total da Venda 180.00", pages[0]);
+            Assert.EndsWith("Water x2 30.00 Rice x1 150.00 Total Qty of Items: 3 Total da Venda 180.00 images: 0", pages[0]);
             Assert.Contains("Loja Boa POSWARE Barcodes - ", pages[1]);
             Assert.Contains("Size 3 Page 1", pages[1]);
             Assert.Contains("Size 7 Page 1", pages[2]);

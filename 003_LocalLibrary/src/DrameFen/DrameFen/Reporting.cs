@@ -362,6 +362,7 @@ namespace LocalLibrary
                 Invoice = shoppingItens;
                 pd.PrinterSettings.PrinterName = printerName;
                 pd.DocumentName = "Recibo de Compra";
+                int printedLines = 0;
                 pd.PrintPage += (object sender, PrintPageEventArgs e) =>
                 {
                     try
@@ -420,10 +421,13 @@ namespace LocalLibrary
 
                         int refreshRecipient = 240;
 
-                        Invoice += "===========================".PadRight(49) + (((char)10))
+                        if (printedLines == 0)
+                        {
+                            Invoice += "===========================".PadRight(49) + (((char)10))
                                         + "Total Qty of Items: " + totalItemsQuantity.ToString() + (((char)10))
                                         + "Total da Venda " + totalPrice.ToString("#,#0.00")
-                                        + (((char)10) + ((char)10) + ((char)10));
+                                        + ((char)10) + ((char)10) + ((char)10);
+                        }
 
                         tmpQuantit = totalItemsQuantity;
 
@@ -442,9 +446,15 @@ namespace LocalLibrary
                             { }
                         }
 
-                        foreach (String a in Invoice.Split((char)10))
+                        foreach (String a in Invoice.Split((char)10).Skip(printedLines))
                         {
+                            if (refreshRecipient + 17 > 980)
+                            {
+                                e.HasMorePages = true;
+                                break;
+                            }
                             g.DrawString(a, fonte, pincelBlack, new PointF(35, refreshRecipient));
+                            printedLines++;
                             if (loop++ >= pageLimit)
                             {
                                 refreshRecipient = 30;
