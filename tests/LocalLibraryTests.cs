@@ -54,6 +54,7 @@ namespace Tests
             Assert.False(security.Add("bob", "b", "b", "Adm;"));
             Assert.Equal("It's only allowed one (1) Admin", security.fx);
             Assert.True(security.AddNewPrivilegies("ana", "Reports"));
+            Assert.False(security.AddNewPrivilegies("nobody", "Reports"));   // no such user: nothing is granted
             Assert.True(security.RemovePrivilegy("ana", "Sales"));
             Assert.Equal("Reports;", security.Privilegies("ana"));
             Assert.True(security.UpdateUser("ana", "a2", "a2"));

@@ -421,7 +421,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -468,7 +468,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -516,7 +516,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -647,7 +647,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -716,7 +716,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -999,7 +999,7 @@ namespace LocalLibrary
                     }
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
