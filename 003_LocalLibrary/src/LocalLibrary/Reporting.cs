@@ -562,7 +562,6 @@ namespace LocalLibrary
                             {
                                 finalBalance = LTool.Period(dates);
                             }
-                            finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
                             void head()
                             {
                                 try
@@ -584,6 +583,7 @@ namespace LocalLibrary
                                 e.Graphics.DrawString("Period: " + finalBalance, font, myBrush, new PointF(30, position));
                                 position += 30;
                                 query();
+                                finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
                                 position += 20;
                                 e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
                                 position += 20;
@@ -644,7 +644,7 @@ namespace LocalLibrary
                             int position = 260;
                             void query(DateTime a)
                             {
-                                loader = LTool.Get(open: true, query: "SELECT Date,Product,Paid,Balance FROM Suppliyers WHERE Product='" + EscapeSql(Prt.Get_String(key.Supliyer)) + "' AND Date BETWEEN '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, a.Day, 0, 0, 1)) + "' AND '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, a.Day, 23, 59, 59)) + "' ORDER BY Date DESC");
+                                loader = LTool.Get(open: true, query: "SELECT Date,Product,Paid,Balance FROM Suppliyers WHERE Product='" + EscapeSql(Prt.Get_String(key.Supliyer)) + "' AND Date BETWEEN '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, 1, 0, 0, 0)) + "' AND '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, DateTime.DaysInMonth(a.Year, a.Month), 23, 59, 59)) + "' ORDER BY Date DESC");
                                 try
                                 {
                                     while (loader.Read())
@@ -708,7 +708,7 @@ namespace LocalLibrary
                                 position += 30;
                                 e.Graphics.DrawString("Period: " + time, font, myBrush, new PointF(30, position));
                                 position += 30;
-                                query(DateTime.Parse(DateTime.DaysInMonth(DateTime.Today.Year, Tool.monthNumber(DateTime.Today.Month.ToString())) + "/" + Tool.monthNumber(time.Substring(0, 1)) + "/" + time.Substring(1)));
+                                query(DateTime.Parse("01/" + Tool.monthNumber(time.Substring(0, 1)) + "/" + time.Substring(1)));
                                 position += 20;
                                 e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
                                 position += 20;
@@ -822,7 +822,6 @@ namespace LocalLibrary
                             {
                                 finalBalance = LTool.Period(dates);
                             }
-                            finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
                             void head()
                             {
                                 try
@@ -844,6 +843,7 @@ namespace LocalLibrary
                                 e.Graphics.DrawString("Period: " + finalBalance, font, myBrush, new PointF(30, position));
                                 position += 30;
                                 query();
+                                finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
                                 position += 20;
                                 e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
                                 position += 20;
