@@ -149,6 +149,11 @@ namespace LocalLibrary
                     SendDailyReport();
                 }
 
+                if (dtw)
+                {
+                    SendWeeklyReport();
+                }
+
                 if (monthly == true && monthlyToday == true)
                 {
                     SendMonthlyReport();
@@ -229,6 +234,8 @@ namespace LocalLibrary
             // Create office document
             Doc.ExportSalesToExel();
             Doc.ExportSalesToWord();
+
+            EmailSetup();
 
             // Email content
             string subject = "Relatório Semanal de Vendas - Resumo do Seu Negócio pelo PosWare";
