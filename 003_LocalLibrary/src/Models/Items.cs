@@ -1839,6 +1839,7 @@ namespace LocalLibrary
                 int I = 1;
                 int MaxAttemts = 6;
 
+                while (true)
                 using (var conn = new SQLiteConnection(OpenConnection()))
                 {
                     conn.Open();
@@ -2059,7 +2060,7 @@ namespace LocalLibrary
             }
             catch (Exception ex)
             {
-                transaction.Rollback();
+                try { transaction?.Rollback(); } catch (Exception) { }
                 MessageBox.Show(ex.ToString());
                 return false;
             }
@@ -2936,11 +2937,11 @@ namespace LocalLibrary
 
             if (string.IsNullOrWhiteSpace(AllowedWarehouse))
             {
-                return "SELECT * FROM Items WHERE Code LIKE '%" + safeItemCode + "%'";
+                return "SELECT * FROM Items WHERE Code = '" + safeItemCode + "'";
             }
             else
             {
-                return "SELECT * FROM Items  WHERE Code LIKE '%" + safeItemCode + "%' AND WareHouse = '" + AllowedWarehouse.Replace("'", "''") + "' ORDER BY Name ASC";
+                return "SELECT * FROM Items  WHERE Code = '" + safeItemCode + "' AND WareHouse = '" + AllowedWarehouse.Replace("'", "''") + "' ORDER BY Name ASC";
             }
         }
 
