@@ -327,7 +327,7 @@ namespace LocalLibrary
 
                 // Read the contents of your email templates from files
                 string plainTextBody = File.ReadAllText("templates\\pt\\mail-templates-2\\UserProforma.txt");
-                string htmlBody = File.ReadAllText("templates\\pt\\mail-templates-1\\stocklowLevelWarning.html");
+                string htmlBody = File.ReadAllText("templates\\pt\\mail-templates-1\\UserProforma.html");
 
                 var smtpClient = new SmtpClient(smtpHost, smtpPort)
                 {
@@ -446,7 +446,7 @@ namespace LocalLibrary
                         printDocument.PrintPage += (sender, e) => TmpProforma_Email_PrintPage(sender, e, graphics);
                         printDocument.PrintController = new System.Drawing.Printing.StandardPrintController();
 
-                        printDocument.Print();
+                        TmpProforma_Email_PrintPage(printDocument, new System.Drawing.Printing.PrintPageEventArgs(graphics, new Rectangle(0, 0, bitmapWidth, bitmapHeight), new Rectangle(0, 0, bitmapWidth, bitmapHeight), printDocument.DefaultPageSettings), graphics);
 
                         // Convert the rendered bitmap to an image and draw it on the PDF page
                         using (var imageStream = new MemoryStream())
