@@ -2211,9 +2211,27 @@ namespace LocalLibrary
                 return false;
             }
         }
+        private bool IsSaleLineInvoiced(int id)
+        {
+            try
+            {
+                using (SQLiteConnection Conn = new SQLiteConnection(OpenConnection()))
+                {
+                    Conn.Open();
+                    using (SQLiteCommand cmd = new SQLiteCommand("SELECT COUNT(Id) FROM Sales WHERE Id = " + id.ToString() + " AND State = '1'", Conn))
+                    {
+                        return (long)cmd.ExecuteScalar() > 0;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
         public bool RemoveItem(int id, int soldItemsQuantit)
         {
-            if (!Item.AddItemsQuantit(SelCodeById(id), soldItemsQuantit))
+            if (!IsSaleLineInvoiced(id) && !Item.AddItemsQuantit(SelCodeById(id), soldItemsQuantit))
             {
                 MessageBox.Show("Fail to return items to stock", "", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
@@ -2543,7 +2561,8 @@ namespace LocalLibrary
                     }
 
                     Cmd = Conn.CreateCommand();
-                    Cmd.CommandText = "SELECT SaleDate, SUM(Price * Quantit) AS PrevoiusTimeSales FROM Sales WHERE SaleDate = '" + finalDate + "' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
+                    DateTime previous = date.AddMonths(-1);
+                    Cmd.CommandText = "SELECT SaleDate, SUM(Price * Quantit) AS PrevoiusTimeSales FROM Sales WHERE SaleDate = '" + previous.Day.ToString() + "/" + previous.Month.ToString() + "/" + previous.Year.ToString() + "' GROUP BY SaleDate ORDER BY PrevoiusTimeSales ASC";
                     loader = Cmd.ExecuteReader();
                     while (loader.Read())
                     {
@@ -2610,7 +2629,8 @@ namespace LocalLibrary
                     currentTimeSales = currentTimeSales + (long)Cmd.ExecuteScalar();
 
                     Cmd = Conn.CreateCommand();
-                    Cmd.CommandText = "SELECT COUNT(Id) FROM Sales WHERE SaleDate = '" + finalDate + "'";
+                    DateTime previous = date.AddMonths(-1);
+                    Cmd.CommandText = "SELECT COUNT(Id) FROM Sales WHERE SaleDate = '" + previous.Day.ToString() + "/" + previous.Month.ToString() + "/" + previous.Year.ToString() + "'";
                     previoustTimeSales = previoustTimeSales + (long)Cmd.ExecuteScalar();
                 }
 
@@ -2938,22 +2958,24 @@ namespace LocalLibrary
         {
             this.Open();
             decimal total = 0;
+            long count = 0;
             foreach (DateTime date in dates)
             {
                 string finalDate = date.Day.ToString() + "/" + date.Month.ToString() + "/" + date.Year.ToString();
                 Cmd = Conn.CreateCommand();
 
-                Cmd.CommandText = "SELECT AVG(price) AS AverageSales FROM Sales WHERE SaleDate = '" + finalDate + "'";
+                Cmd.CommandText = "SELECT SUM(price) AS TotalSales, COUNT(Id) AS SalesCount FROM Sales WHERE SaleDate = '" + finalDate + "'";
                 loader = Cmd.ExecuteReader();
                 loader.Read();
                 try
                 {
-                    total = total + decimal.Parse(loader["AverageSales"].ToString().Replace(Tool.o, Tool.r));
+                    total = total + decimal.Parse(loader["TotalSales"].ToString().Replace(Tool.o, Tool.r));
+                    count = count + long.Parse(loader["SalesCount"].ToString());
                 }
                 catch (Exception) { }
             }
             Reset();
-            return total;
+            return count > 0 ? total / count : 0;
         }
         public void Costs(string time)
         {
@@ -3358,7 +3380,7 @@ namespace LocalLibrary
                                     lineNumber++;
                                 }
                                 data[0] = (long.Parse(data[0]) + reader.GetInt32(6)).ToString();
-                                data[1] = (decimal.Parse(data[1].Replace(Tool.o, Tool.r)) + decimal.Parse(reader.GetString(5).Replace(Tool.o, Tool.r))).ToString();
+                                data[1] = (decimal.Parse(data[1].Replace(Tool.o, Tool.r)) + Tool.Business_TotalPrice(decimal.Parse(reader.GetString(5).Replace(Tool.o, Tool.r)), reader.GetInt32(6))).ToString();
                             }
                         }
                     }
@@ -3451,6 +3473,8 @@ namespace LocalLibrary
                 double[] dailyAmount = new double[99999];
                 data = new string[99999];
                 effectiveDays = 0;
+                long totalQuantit = 0;
+                decimal totalAmount = 0;
 
                 using (SQLiteConnection Conn = new SQLiteConnection(OpenConnection()))
                 {
@@ -3496,8 +3520,8 @@ namespace LocalLibrary
                                     }
                                     dailySales[lineNumber] = Tool.StringMonthDate(reader["SaleDate"].ToString()) + "  -Items: " + quantit.ToString(LTool.Quantit) + ";  -Amount: " + totalPrice.ToString(LTool.QuerencyR) + ";  -Invoices: " + invoicesNumber.ToString(LTool.Quantit);
                                 }
-                                data[0] = quantit.ToString(LTool.Quantit);
-                                data[1] = totalPrice.ToString(LTool.QuerencyR);
+                                data[0] = (totalQuantit += quantit).ToString(LTool.Quantit);
+                                data[1] = (totalAmount += totalPrice).ToString(LTool.QuerencyR);
                                 data[2] = invoicesNumber.ToString(LTool.Quantit);
                                 lineNumber++;
                             }
