@@ -371,6 +371,7 @@ namespace LocalLibrary
         private void SuperReport(string invoiceNumber, decimal totalPrice, string tax, int totalItemsQuantity, string[] companyInformation)
         {
             PrintDocument p = new PrintDocument();
+            string itemList = Invoice;
             p.PrintPage += delegate(object sender, PrintPageEventArgs e)
             { 
                 try
@@ -396,7 +397,7 @@ namespace LocalLibrary
                     Invoice = CompanyInfoProcess() + "\n" +
                                  Tool.CurrentDate() + "   " + Tool.CurrentTime() + "\n" +
                                 "-----------------------------------------------------\n\n" +
-                                "LISTA DE ITENS\n\n" + Invoice +
+                                "LISTA DE ITENS\n\n" + itemList +
                                 "\n\n" + "QT TOTAL    " + totalItemsQuantity.ToString(Tool.Q) + "  itens" + "\n\n" +
                                 "VALOR TOTAL      " + totalPrice.ToString(LTool.QuerencyR) + TX01 + TX03 + "\n\n" +
                                 "VALOR LÍQUIDO     " + TX04 + "\n\n" + "-----------------------------------------------------\n" + "OBRIGADO PELA PREFERÊNCIA\n\n";
@@ -434,7 +435,7 @@ namespace LocalLibrary
                 {
                     string waterMark = "";
 
-                    string[] comaniInfo = companyInformation;
+                    string[] comaniInfo = (string[])companyInformation.Clone();
 
                     if (!string.IsNullOrWhiteSpace(comaniInfo[2])) comaniInfo[2] = "\nTel: " + comaniInfo[2];
                     if (!string.IsNullOrWhiteSpace(comaniInfo[3])) comaniInfo[3] = "\nEnder: " + (comaniInfo[3].Length >= 20 ? comaniInfo[3].Insert(20, "\n") : comaniInfo[3]);
