@@ -152,7 +152,7 @@ namespace LocalLibrary
                     // MAIN MOTHLY FOR1
                     for (int i = 0; i < data.Length; i++)
                     {
-                        if (printedContents.Contains(data[i]))
+                        if ((";" + printedContents).Contains(";" + data[i] + ";"))
                             continue;
 
                         int itens = 0;
@@ -169,7 +169,7 @@ namespace LocalLibrary
                         {
                             itens = itens + Customer.loader.GetInt32(6);
                             netAmountMulti = netAmountMulti + (decimal.Parse(Customer.loader.GetString(5).Replace(Tool.o, "").Replace(Prt.Get_String(key.Currency), "")) * Customer.loader.GetInt32(6));
-                            time = Tool.StringMonthDate(Customer.loader.GetString(9));
+                            time1 = Tool.StringMonthDate(Customer.loader.GetString(9));
                             time2 = Customer.loader["PaymentMethod"].ToString();
                             PaymentAmount1 = Customer.loader["PaymentAmount"].ToString();
                             time2 = Customer.loader["PaymentMethod"].ToString();
@@ -494,7 +494,7 @@ namespace LocalLibrary
 
                         for (int i = 0; i < data.Length; i++)
                         {
-                            if (printedContents.Contains(data[i]))
+                            if ((";" + printedContents).Contains(";" + data[i] + ";"))
                                 continue;
 
                             int itens = 0;
