@@ -387,20 +387,27 @@ namespace LocalLibrary
                 string bankAccounttitular = Prt2.Get_String("BankAccountTitular");
 
 
+                bool pageDrawn = false;
                 foreach (string oriPrint in tmpinvoicesList)
                 {
-
-                    historicRecord = oriPrint;
 
                     if (string.IsNullOrWhiteSpace(oriPrint))
                     {
                         continue;
                     }
 
-                    if (printedItens.Contains(oriPrint))
+                    if ((printedItens + ";").Contains(";" + oriPrint + ";"))
                     {
                         continue;
                     }
+
+                    if (pageDrawn)
+                    {
+                        e.HasMorePages = true;
+                        break;
+                    }
+                    pageDrawn = true;
+                    historicRecord = oriPrint;
 
                     printedItens += ";" + oriPrint;
 
