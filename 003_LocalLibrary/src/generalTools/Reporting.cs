@@ -39,7 +39,7 @@ namespace LocalLibrary
                 System.Drawing.Font strfontRegularTenBold = new System.Drawing.Font(fnt, 15, System.Drawing.FontStyle.Bold);
                 System.Drawing.Font strfontRegularTen = new System.Drawing.Font(fnt, 10, System.Drawing.FontStyle.Regular);
                 System.Drawing.Font strfontRegularTwentyEight = new System.Drawing.Font(fnt, 28, System.Drawing.FontStyle.Regular);
-                string printstate = null;
+                string printstate = null, _printedInvoice = null;
 
                 foreach (string inv in tmpinvoicesList)
                 {
@@ -47,11 +47,12 @@ namespace LocalLibrary
                     {
                         continue;
                     }
-                    if (printedItens.Contains(inv) == true)
+                    if ((";" + printedItens + ";").Contains(";" + inv + ";") == true)
                     {
                         continue;
                     }
                     printedItens += ";" + inv;
+                    _printedInvoice = inv;
                     p += 1;
 
                     string _taxRegimeP = null, _descountMethodP = null;
@@ -186,7 +187,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(totalSum, strfontBold, drawbrush, new PointF(xPosition(totalSum, "+", 112), hpos - 29));
 
                     Sale.Reset("", "");
-                    if (p < tmpinvoicesList.Length)
+                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(";" + printedItens + ";").Contains(";" + x + ";")))
                     {
                         e.HasMorePages = true;
                         break;
@@ -196,7 +197,7 @@ namespace LocalLibrary
 
                 if (printstate.Contains("Orig"))
                 {
-                    Sale.SetInvoiceAsCopy(Prt2.Get_String(key.Invoice));
+                    Sale.SetInvoiceAsCopy(_printedInvoice);
                 }
             }
             catch (Exception er)
@@ -263,7 +264,7 @@ namespace LocalLibrary
                     {
                         continue;
                     }
-                    if (printedItens.Contains(invoice) == true)
+                    if ((";" + printedItens + ";").Contains(";" + invoice + ";") == true)
                     {
                         continue;
                     }
@@ -393,7 +394,7 @@ namespace LocalLibrary
 
 
                     Sale.Reset("", "");
-                    if (p < tmpinvoicesList.Length)
+                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(";" + printedItens + ";").Contains(";" + x + ";")))
                     {
                         e.HasMorePages = true;
                         break;
