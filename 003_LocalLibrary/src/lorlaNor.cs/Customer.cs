@@ -620,7 +620,7 @@ namespace LocalLibrary
                     try
                     {
                         if (!string.IsNullOrWhiteSpace(pamount)) { pamount = decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), "")).ToString(LTool.QuerencyL); }
-                        Balance = (totalprice - decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), ""))).ToString(LTool.QuerencyL);
+                        Balance = (totalprice - (string.IsNullOrWhiteSpace(pamount) ? 0 : decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), "")))).ToString(LTool.QuerencyL);
                         if (Balance == Prt.Get_String((Enum)key.Currency) + " ") { Balance += "0"; }
                     }
                     catch (Exception) { }
@@ -673,7 +673,7 @@ namespace LocalLibrary
                         try
                         {
                             if (!string.IsNullOrWhiteSpace(pamount)) { pamount = decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), "")).ToString(LTool.QuerencyL); }
-                            Balance = (totalprice - decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), ""))).ToString(LTool.QuerencyL);
+                            Balance = (totalprice - (string.IsNullOrWhiteSpace(pamount) ? 0 : decimal.Parse(pamount.Replace(Tool.o, "").Replace(Prt.Get_String((Enum)key.Currency), "")))).ToString(LTool.QuerencyL);
                             if (Balance == Prt.Get_String((Enum)key.Currency) + " ") { Balance += "0"; }
                         }
                         catch (Exception) { }
