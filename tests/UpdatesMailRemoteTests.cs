@@ -125,6 +125,9 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(server, "2026", "sub"));
             File.WriteAllText(Path.Combine(server, "2026", "pdt.db"), "stock");
             File.WriteAllText(Path.Combine(server, "2026", "sub", "notes.txt"), "notes");
+            byte[] photo = new byte[6000000];   // does not compress: the copy is larger than one read buffer
+            new Random(1).NextBytes(photo);
+            File.WriteAllBytes(Path.Combine(server, "2026", "photo.jpg"), photo);
             int port = FreePort();
             File.WriteAllText(Path.Combine(server, "upload.cs"), "var s = new generalTools.Properts(); s.StartUP(); s.Set_String(\"FinancialYear\", \"2026\");" +
                 " s.Set_Int(\"RemoteAccessKey\", " + port + "); Environment.Exit(new LocalLibrary.RemoteControl().Upload() ? 0 : 1);");
@@ -149,9 +152,10 @@ namespace Tests
                 Assert.True(upload.WaitForExit(10000));
                 Assert.Equal(0, upload.ExitCode);
                 Assert.Equal("2026", settings.Get_String(key.FinancialYear));
-                Assert.Equal(new[] { "pdt.db", "sub/notes.txt" }, Directory.GetFiles("2026", "*", SearchOption.AllDirectories).Select(f => f.Substring(5)).OrderBy(f => f));
+                Assert.Equal(new[] { "pdt.db", "photo.jpg", "sub/notes.txt" }, Directory.GetFiles("2026", "*", SearchOption.AllDirectories).Select(f => f.Substring(5)).OrderBy(f => f));
                 Assert.Equal("stock", File.ReadAllText("2026/pdt.db"));
                 Assert.Equal("notes", File.ReadAllText("2026/sub/notes.txt"));
+                Assert.Equal(photo, File.ReadAllBytes("2026/photo.jpg"));
                 Assert.Empty(Directory.GetFiles(".", "*.pos").Concat(Directory.GetFiles(server, "*.pos")));
             }
             finally

@@ -219,14 +219,17 @@ namespace LocalLibrary
 
                 client.Client.Connect(ip);
 
-                byte[] buffer = new byte[5120000];
+                MemoryStream received = new MemoryStream();
+                byte[] chunk = new byte[5120000];
 
                 int read;
-                while (receiveLength < buffer.Length && (read = client.Client.Receive(buffer, receiveLength, buffer.Length - receiveLength, SocketFlags.None)) > 0)
-                    receiveLength += read;
+                while ((read = client.Client.Receive(chunk, 0, chunk.Length, SocketFlags.None)) > 0)
+                    received.Write(chunk, 0, read);
+                byte[] buffer = received.ToArray();
+                receiveLength = buffer.Length;
                 int fileNameLength = BitConverter.ToInt32(buffer, 0);
 
-                string fileName = Encoding.ASCII.GetString(buffer, 4, fileNameLength);
+                string fileName = Path.GetFileName(Encoding.ASCII.GetString(buffer, 4, fileNameLength));
 
                 BinaryWriter bw = new BinaryWriter(File.Open(fileName, FileMode.Create));
 
@@ -320,7 +323,9 @@ namespace LocalLibrary
                 server.Server.Bind(ip);
                 server.Server.Listen(port);
 
-                server.Server = server.Server.Accept();
+                Socket listener = server.Server;
+                server.Server = listener.Accept();
+                listener.Close();
 
                 file = pattern + Prt2.Get_String(key.FinancialYear) + ".pos";
                 try
