@@ -131,10 +131,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -180,10 +180,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -229,10 +229,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -279,10 +279,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -328,10 +328,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -377,10 +377,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -426,10 +426,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -622,10 +622,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
@@ -666,10 +666,10 @@ namespace LocalLibrary
                             }
                             catch (Exception ex)
                             {
-                                if (count > 6)
+                                if (count >= 6)
                                 {
                                     transaction.Rollback();
-                                    break;
+                                    return false;
                                 }
                                 count++;
                                 Thread.Sleep(500);
