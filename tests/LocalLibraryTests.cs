@@ -131,6 +131,8 @@ namespace Tests
             Registos.Presence_ day = Assert.Single(registos.Display("W1", "", "1"));
             Assert.Equal("2/3/2026 Monday 08:00-16:30 8:30", day.Data + " " + day.Dia_Semana + " " + day.Hora_Chegada + "-" + day.Hora_Saida + " " + day.Tempo_Efectivo);
             Assert.Equal("5", Assert.Single(registos.Display("W1", "", "2")).Total_Dias);
+            Assert.True(registos.Add("W1", false, false, true, false, false, false, "10/3/2026", "11/3/2026", "08:00", "16:30", "Gripe"));
+            Assert.Equal("Gripe", Assert.Single(registos.Display("W1", "", "3")).Justif_Autorizacao);
             Assert.Equal("Férias", registos.ActiveActivities("2"));
             Assert.False(registos.Load("W1", "", "9"));
 

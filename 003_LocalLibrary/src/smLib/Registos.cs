@@ -365,7 +365,7 @@ namespace LocalLibrary
                     }
                 }
 
-                if (activity == "4")
+                if (activity == "3" || activity == "4")
                 {
                     while (loader.Read())
                     {
