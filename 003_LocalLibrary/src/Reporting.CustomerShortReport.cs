@@ -43,7 +43,7 @@ namespace LocalLibrary
                 foreach (string customer in tmpcustomerList)
                 {
                     if (string.IsNullOrWhiteSpace(customer)) continue;  // Skip empty or whitespace customer
-                    if ((printedItens + ";").Contains(";" + customer + ";")) continue;      // prevent duplicates
+                    if (IsPrinted(printedItens, customer)) continue;      // prevent duplicates
 
                     printedItens += ";" + customer;  // mark as printed
                     p++;
@@ -125,7 +125,7 @@ namespace LocalLibrary
                     //////Footer//////
                     Sale.Reset("", "");
                     ////////////////
-                    if (Array.Exists(tmpcustomerList, x => !string.IsNullOrWhiteSpace(x) && !(printedItens + ";").Contains(";" + x + ";")))
+                    if (HasUnprinted(tmpcustomerList))
                     {
                         e.HasMorePages = true;
                     }

@@ -55,7 +55,7 @@ namespace LocalLibrary {
                     /* INVOICE VERIFICATION */
 
                     if (string.IsNullOrWhiteSpace(invoice)) continue;
-                    if ((printedItens + ";").Contains(";" + invoice + ";")) continue;
+                    if (IsPrinted(printedItens, invoice)) continue;
 
                     /* META */
 
@@ -189,7 +189,7 @@ namespace LocalLibrary {
                     e.Graphics.DrawString(TotalValue,  headerFont, blackBrush,    new PointF(xPosition(TotalValue, "+", 112), y - 29));
                     Sale.Reset("", "");
 
-                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(printedItens + ";").Contains(";" + x + ";"))) e.HasMorePages = true;
+                    if (HasUnprinted(tmpinvoicesList)) e.HasMorePages = true;
                     break;
 
                 }

@@ -47,7 +47,7 @@ namespace LocalLibrary
                     {
                         continue;
                     }
-                    if ((";" + printedItens + ";").Contains(";" + inv + ";") == true)
+                    if (IsPrinted(printedItens, inv))
                     {
                         continue;
                     }
@@ -187,7 +187,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(totalSum, strfontBold, drawbrush, new PointF(xPosition(totalSum, "+", 112), hpos - 29));
 
                     Sale.Reset("", "");
-                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(";" + printedItens + ";").Contains(";" + x + ";")))
+                    if (HasUnprinted(tmpinvoicesList))
                     {
                         e.HasMorePages = true;
                         break;
@@ -264,7 +264,7 @@ namespace LocalLibrary
                     {
                         continue;
                     }
-                    if ((";" + printedItens + ";").Contains(";" + invoice + ";") == true)
+                    if (IsPrinted(printedItens, invoice))
                     {
                         continue;
                     }
@@ -394,7 +394,7 @@ namespace LocalLibrary
 
 
                     Sale.Reset("", "");
-                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(";" + printedItens + ";").Contains(";" + x + ";")))
+                    if (HasUnprinted(tmpinvoicesList))
                     {
                         e.HasMorePages = true;
                         break;

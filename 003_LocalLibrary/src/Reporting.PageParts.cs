@@ -12,6 +12,17 @@ namespace LocalLibrary
 {
     public partial class Reporting
     {
+        // printedItens and printedContents hold what a print job has drawn, joined by ";"
+        private static bool IsPrinted(string printed, string item)
+        {
+            return (";" + printed + ";").Contains(";" + item + ";");
+        }
+
+        private bool HasUnprinted(string[] list)
+        {
+            return Array.Exists(list, x => !string.IsNullOrWhiteSpace(x) && !IsPrinted(printedItens, x));
+        }
+
         #region A4 pdf
 
         private void foot(ref PrintPageEventArgs e)

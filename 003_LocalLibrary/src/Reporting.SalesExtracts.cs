@@ -152,7 +152,7 @@ namespace LocalLibrary
                     // MAIN MOTHLY FOR1
                     for (int i = 0; i < data.Length; i++)
                     {
-                        if ((";" + printedContents).Contains(";" + data[i] + ";"))
+                        if (IsPrinted(printedContents, data[i]))
                             continue;
 
                         int itens = 0;
@@ -494,7 +494,7 @@ namespace LocalLibrary
 
                         for (int i = 0; i < data.Length; i++)
                         {
-                            if ((";" + printedContents).Contains(";" + data[i] + ";"))
+                            if (IsPrinted(printedContents, data[i]))
                                 continue;
 
                             int itens = 0;

@@ -396,7 +396,7 @@ namespace LocalLibrary
                         continue;
                     }
 
-                    if ((printedItens + ";").Contains(";" + oriPrint + ";"))
+                    if (IsPrinted(printedItens, oriPrint))
                     {
                         continue;
                     }

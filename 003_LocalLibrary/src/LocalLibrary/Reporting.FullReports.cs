@@ -50,7 +50,7 @@ namespace LocalLibrary
                 {
                     tmpinvoice = readInvoice;
                     if (string.IsNullOrWhiteSpace(readInvoice)) { continue; }
-                    if ((this.printedItens + ";").Contains(";" + readInvoice + ";")) { continue; }
+                    if (IsPrinted(this.printedItens, readInvoice)) { continue; }
                     this.printedItens += ";" + readInvoice;
                     p++;
                     string TaxRegime_ = null;
@@ -155,7 +155,7 @@ namespace LocalLibrary
                     e.Graphics.DrawString(SUBTOTAL, font18, blackBrush, new PointF(xPosition(SUBTOTAL, AddOrSubSimbol: "+", value: 113), yPosition - 59));
                     e.Graphics.DrawString(IVA, font18, blackBrush, new PointF(xPosition(IVA, AddOrSubSimbol: "+", value: 113), yPosition - 44));
                     e.Graphics.DrawString(TOTAL, font1b, blackBrush, new PointF(xPosition(TOTAL, AddOrSubSimbol: "+", value: 112), yPosition - 29));
-                    if (Array.Exists(tmpinvoicesList, x => !string.IsNullOrWhiteSpace(x) && !(this.printedItens + ";").Contains(";" + x + ";"))) { e.HasMorePages = true; }
+                    if (HasUnprinted(tmpinvoicesList)) { e.HasMorePages = true; }
                     break;
                 }
                 e.Graphics.FillRectangle(Brushes.MidnightBlue, 400, 275, 375, 12);

@@ -170,7 +170,7 @@ namespace LocalLibrary
 
                         foreach (var invoice in Suppliyer.Invoices(fullcalendardate))
                         {
-                            if ((";" + printedContents).Contains(";" + invoice + ";"))
+                            if (IsPrinted(printedContents, invoice))
                                 continue;
 
                             int Q = 0;
@@ -411,7 +411,7 @@ namespace LocalLibrary
 
                     foreach (var invoice in Suppliyer.Invoices(time))
                     {
-                        if ((";" + printedContents).Contains(";" + invoice + ";"))
+                        if (IsPrinted(printedContents, invoice))
                             continue;
 
                         int Q = 0;
