@@ -443,9 +443,6 @@ namespace LocalLibrary
 
                         System.Drawing.Printing.PrintDocument printDocument = new System.Drawing.Printing.PrintDocument();
 
-                        printDocument.PrintPage += (sender, e) => TmpProforma_Email_PrintPage(sender, e, graphics);
-                        printDocument.PrintController = new System.Drawing.Printing.StandardPrintController();
-
                         TmpProforma_Email_PrintPage(printDocument, new System.Drawing.Printing.PrintPageEventArgs(graphics, new Rectangle(0, 0, bitmapWidth, bitmapHeight), new Rectangle(0, 0, bitmapWidth, bitmapHeight), printDocument.DefaultPageSettings), graphics);
 
                         // Convert the rendered bitmap to an image and draw it on the PDF page

@@ -1903,7 +1903,6 @@ namespace LocalLibrary
                     }
                     
                 }
-                return true;
             }
             catch (Exception ex)
             {
