@@ -93,7 +93,7 @@ namespace LocalLibrary
                 MustRevalidate = true
             };
             string destinationPath = system.updateTool.ToString() + ".exe";
-            string url = "http://www.updates-server.example/Software/Updates/" + destinationPath;
+            string url = "https://www.updates-server.example/Software/Updates/" + destinationPath;
             try
             {
                 using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
