@@ -108,7 +108,7 @@ namespace GeneralLibrary
                     Cmd = Conn.CreateCommand();
                     Cmd.CommandText = "INSERT INTO Users (Id,UserName,Password,Privilegies,TryTimes)VALUES(null,@userName,@password,@privilegies,0);";
                     Cmd.Parameters.AddWithValue("@userName", userName);
-                    Cmd.Parameters.AddWithValue("@password", password1);
+                    Cmd.Parameters.AddWithValue("@password", Hash(password1, null));
                     Cmd.Parameters.AddWithValue("@privilegies", privilegies);
                     Cmd.ExecuteNonQuery();
                 }
@@ -128,11 +128,10 @@ namespace GeneralLibrary
             {
                 Open();
                 Cmd = Conn.CreateCommand();
-                Cmd.CommandText = "SELECT * FROM Users WHERE UserName=@user AND Password=@password";
+                Cmd.CommandText = "SELECT Password FROM Users WHERE UserName=@user";
                 Cmd.Parameters.AddWithValue("@user", user);
-                Cmd.Parameters.AddWithValue("@password", password);
                 loader = Cmd.ExecuteReader();
-                if (loader.Read())
+                if (loader.Read() && Hash(password, loader.GetString(0)) == loader.GetString(0))
                 {
                     Reset("", "");
                     return true;
@@ -355,6 +354,16 @@ namespace GeneralLibrary
 
             }
             return false;
+        }
+
+        // Passwords are kept as "salt:key" (Base64) of PBKDF2; a new salt is made when there is no stored value to check
+        private static string Hash(String password, String stored)
+        {
+            using (var key = stored == null ? new System.Security.Cryptography.Rfc2898DeriveBytes(password, 16, 10000)
+                : new System.Security.Cryptography.Rfc2898DeriveBytes(password, Convert.FromBase64String(stored.Split(':')[0]), 10000))
+            {
+                return Convert.ToBase64String(key.Salt) + ":" + Convert.ToBase64String(key.GetBytes(32));
+            }
         }
 
         private void Reset(String xshort, String xfull)
