@@ -76,12 +76,13 @@ namespace Tests
             foreach (string template in new[] { @"templates\pt\mail-templates-1\stocklowLevelWarning.html", @"templates\pt\mail-templates-2\stocklowLevelWarning.txt" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, template.Replace('\\', '/')), template);
 
+            new Properts().Set_String("AutoReportSmtpUsername", "user");
+            new Properts().Set_String("AutoReportSmtpPassword", "secret");
+
             Emails emails = new Emails();
             // the SMTP server is fixed in the class (no setting names it): point it at this machine's server
             Set(emails, "smtpHost", "127.0.0.1");
             Set(emails, "smtpPort", port);
-            Set(emails, "smtpUsername", "user");
-            Set(emails, "smtpPassword", "secret");
             // on success the class shows a message box
             MessageBoxes.CloseWhenShown();
 

@@ -45,8 +45,8 @@ namespace LocalLibrary
         // Your SMTP server settings
         private string smtpHost = "smtp.ipage.com";
         private int smtpPort = 587;
-        private string smtpUsername = "reports@sender.example";
-        private string smtpPassword = "<SMTP_PASSWORD>";
+        private string smtpUsername = new generalTools.Properts().Get_String("AutoReportSmtpUsername");
+        private string smtpPassword = new generalTools.Properts().Get_String("AutoReportSmtpPassword");
         private string smtpFrom = "reports@sender.example";
 
         //CORE //CORE //CORE

@@ -25,8 +25,8 @@ namespace LocalLibrary
 
         string smtpHost = "smtp.ipage.com";
         int smtpPort = 587;
-        string smtpUsername = "sender@mailer.example";
-        string smtpPassword = "<SMTP_PASSWORD>";
+        string smtpUsername = new Properts().Get_String("SmtpUsername");
+        string smtpPassword = new Properts().Get_String("SmtpPassword");
         string smtpFrom = "sender@mailer.example"; //Sender email
 
         int tmpbarCodeSize = 0;
