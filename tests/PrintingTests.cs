@@ -217,10 +217,15 @@ namespace Tests
             settings.Set_String(key.ReportType, "TimeIntervalSells");
             settings.Set_String("TargetName", "Acme");
             report.data = new[] { "", "Ana", "D", "180.00 MT", "Customers" };
+            // TimeInterval reads unpaid sales from a Sales table with the columns of its query (no StartUP here makes it):
+            // 25 rows, more than one page holds
+            PdtTables.Run("CREATE TABLE Sales (Invoice VARCHAR, Client VARCHAR, Paid VARCHAR, Balance VARCHAR, Date VARCHAR, Dn VARCHAR, Product VARCHAR);" +
+                string.Concat(Enumerable.Range(1, 25).Select(i => "INSERT INTO Sales VALUES ('F" + i + "','Ana','0','" + i + "0.00','2026-03-" + i.ToString("00") + " 10:00:00','','');")));
             string[] pages = Printed(5, () =>
             {
                 Assert.True(report.Comparizon(new[] { "1" }, new[] { "2" }, new[] { "100.00", "180.00", "80.00", "20.00", "+", "+", "MT ", "MT " }, Printer));
-                Assert.True(report.TimeInterval(new[] { "180.00 MT", "2026", "3" }, Printer));
+                var interval = System.Threading.Tasks.Task.Run(() => report.TimeInterval(new[] { "180.00 MT", "2026", "3" }, Printer));
+                Assert.True(interval.Wait(60000) && interval.Result);
                 Assert.True((bool)typeof(Reporting).GetMethods().Single(m => m.Name == "SuppliyersExtract" && TakesText(m)).Invoke(report, new object[] { "32026", Printer }));
                 report.PrintMixExtracts(new[] { "Sales: 180.00 MT", "", "==INDICATORS==", "Invoices: 1" });
                 report.PrintSuppliyerExtractFromMonth("March");
@@ -228,7 +233,11 @@ namespace Tests
             Assert.Contains("Comparison Ana 180.00 MT", pages[0]);
             Assert.Contains("Former total balance 100.00 Actual total balance 180.00", pages[0]);
             Assert.Contains("Variance (actual - former) 80.00", pages[0]);
-            Assert.Contains("Balance = March 2026", pages[1]);
+            // newest first, 19 rows on the first page (the first 15 on the A4 sheet), the last 6 on the second, the total once
+            Assert.Contains("Balance = March 2026 F25 Ana 0 250.00", pages[1]);
+            foreach (int i in Enumerable.Range(1, 6).Concat(Enumerable.Range(11, 15)))
+                Assert.Single(Regex.Matches(pages[1], @"\bF" + i + @"\b"));
+            Assert.Single(Regex.Matches(pages[1], "Total balance = 180.00 MT"));
             Assert.Contains("Suppliyers extract Period: 32026", pages[2]);
             Assert.Contains("TIMEINTERVALSELLS ==TIME INTERVAL SALES== Sales: 180.00 MT ==INDICATORS== Invoices: 1", pages[3]);
             Assert.Contains("==Extract== Acme On March 2026 InvoiceDate Invoice Itens Price PayMethod", pages[4]);

@@ -338,6 +338,7 @@ namespace LocalLibrary
             Tool.Library();
             LTool.Library();
             printedContents = "";
+            int printedRows = 0;
             try
             {
                 using (PrintDocument documento = new PrintDocument())
@@ -360,6 +361,7 @@ namespace LocalLibrary
                             Font font2 = new Font("Courier New", 10, System.Drawing.FontStyle.Regular);
                             Font font3 = new Font("Courier New", 10, System.Drawing.FontStyle.Bold);
                             int position = 260;
+                            int rows = 0;
                             void query(DateTime a, DateTime b)
                             {
                                 loader = LTool.Get(open: true, query: "SELECT Invoice,Client,Paid,Balance,Date FROM Sales WHERE Date BETWEEN '" + LTool.DateTimeSql(a) + "' AND '" + LTool.DateTimeSql(b) + "' AND Paid='0' AND Dn='" + EscapeSql(Prt.Get_String(key.Sale_Product_D)) + "' AND Product='" + EscapeSql(Prt.Get_String(key.Finance)) + "' ORDER BY Date DESC");
@@ -367,6 +369,10 @@ namespace LocalLibrary
                                 {
                                     while (loader.Read())
                                     {
+                                        if (rows++ < printedRows || e.HasMorePages)
+                                        {
+                                            continue;   // drawn on an earlier page, or this page is full
+                                        }
                                         e.Graphics.DrawString(loader.GetString(0).Replace("/", "."), font2, myBrush, new PointF(20, position));
                                         e.Graphics.DrawString(loader.GetString(1), font2, myBrush, new PointF(100, position));
                                         e.Graphics.DrawString(loader.GetString(2), font2, myBrush, new PointF(400, position));
@@ -375,6 +381,7 @@ namespace LocalLibrary
                                         position += 20;
                                         e.Graphics.DrawString("----------------------------------------------------------------------------", font2, myBrush, new PointF(20, position));
                                         position += 20;
+                                        printedRows++;
                                         if (position >= 1000)
                                         {
                                             e.HasMorePages = true;
@@ -452,7 +459,10 @@ namespace LocalLibrary
                                     }
                                 }
                                 position += 30;
-                                e.Graphics.DrawString("Total balance = " + data[0], font, myBrush, new PointF(300, position));
+                                if (!e.HasMorePages)   // the total goes on the last page
+                                {
+                                    e.Graphics.DrawString("Total balance = " + data[0], font, myBrush, new PointF(300, position));
+                                }
                                 position += 30;
                                 foot(ref e);
                             }
@@ -482,6 +492,7 @@ namespace LocalLibrary
             LTool.Library();
             newPage = 0;
             printedContents = "";
+            int printedRows = 0;
             negativeBalance = 0;
             positiveBalance = 0;
             finalBalance = null;
@@ -507,6 +518,7 @@ namespace LocalLibrary
                             Font font2 = new Font("Courier New", 10, System.Drawing.FontStyle.Regular);
                             Font font3 = new Font("Courier New", 10, System.Drawing.FontStyle.Bold);
                             int position = 260;
+                            int rows = 0;
                             void query()
                             {
                                 for (int x = 0; x < dates.Count; x++)
@@ -519,6 +531,10 @@ namespace LocalLibrary
                                     loader = LTool.Get(open: true, query: "SELECT Date,Product,Paid,Balance FROM Suppliyers WHERE Product='" + EscapeSql(Prt.Get_String(key.Supliyer)) + "' AND Date BETWEEN '" + LTool.DateTimeSql(new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 0, 0, 1)) + "' AND '" + LTool.DateTimeSql(new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 23, 59, 59)) + "' ORDER BY Date DESC");
                                     while (loader.Read())
                                     {
+                                        if (rows++ < printedRows || e.HasMorePages)
+                                        {
+                                            continue;   // drawn on an earlier page, or this page is full
+                                        }
                                         string a = loader.GetString(3).Replace(Prt.Get_String(key.Currency), "");
                                         decimal k = decimal.Parse(a.Replace(LTool.o, LTool.r));
                                         string b = loader.GetString(2).Replace(Prt.Get_String(key.Currency), "");
@@ -538,6 +554,7 @@ namespace LocalLibrary
                                         position += 20;
                                         e.Graphics.DrawString("----------------------------------------------------------------------------", font2, myBrush, new PointF(20, position));
                                         position += 20;
+                                        printedRows++;
                                         if (position >= 1000)
                                         {
                                             e.HasMorePages = true;
@@ -584,10 +601,13 @@ namespace LocalLibrary
                                 position += 30;
                                 query();
                                 finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
-                                position += 20;
-                                e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
-                                position += 20;
-                                e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                if (!e.HasMorePages)   // the balances go on the last page
+                                {
+                                    position += 20;
+                                    e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                    position += 20;
+                                    e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                }
                                 position += 30;
                                 foot(ref e);
                             }
@@ -617,6 +637,7 @@ namespace LocalLibrary
             LTool.Library();
             newPage = 0;
             printedContents = "";
+            int printedRows = 0;
             negativeBalance = 0;
             positiveBalance = 0;
             finalBalance = null;
@@ -642,6 +663,7 @@ namespace LocalLibrary
                             Font font2 = new Font("Courier New", 10, System.Drawing.FontStyle.Regular);
                             Font font3 = new Font("Courier New", 10, System.Drawing.FontStyle.Bold);
                             int position = 260;
+                            int rows = 0;
                             void query(DateTime a)
                             {
                                 loader = LTool.Get(open: true, query: "SELECT Date,Product,Paid,Balance FROM Suppliyers WHERE Product='" + EscapeSql(Prt.Get_String(key.Supliyer)) + "' AND Date BETWEEN '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, 1, 0, 0, 0)) + "' AND '" + LTool.DateTimeSql(new DateTime(a.Year, a.Month, DateTime.DaysInMonth(a.Year, a.Month), 23, 59, 59)) + "' ORDER BY Date DESC");
@@ -649,6 +671,10 @@ namespace LocalLibrary
                                 {
                                     while (loader.Read())
                                     {
+                                        if (rows++ < printedRows || e.HasMorePages)
+                                        {
+                                            continue;   // drawn on an earlier page, or this page is full
+                                        }
                                         string z = loader.GetString(3).Replace(Prt.Get_String(key.Currency), "");
                                         decimal k = decimal.Parse(z.Replace(LTool.o, LTool.r));
                                         string b = loader.GetString(2).Replace(Prt.Get_String(key.Currency), "");
@@ -668,6 +694,7 @@ namespace LocalLibrary
                                         position += 20;
                                         e.Graphics.DrawString("----------------------------------------------------------------------------", font2, myBrush, new PointF(20, position));
                                         position += 20;
+                                        printedRows++;
                                         if (position >= 1000)
                                         {
                                             e.HasMorePages = true;
@@ -709,10 +736,13 @@ namespace LocalLibrary
                                 e.Graphics.DrawString("Period: " + time, font, myBrush, new PointF(30, position));
                                 position += 30;
                                 query(DateTime.Parse("01/" + Tool.monthNumber(time.Substring(0, 1)) + "/" + time.Substring(1)));
-                                position += 20;
-                                e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
-                                position += 20;
-                                e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                if (!e.HasMorePages)   // the balances go on the last page
+                                {
+                                    position += 20;
+                                    e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                    position += 20;
+                                    e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                }
                                 position += 30;
                                 foot(ref e);
                             }
@@ -742,6 +772,7 @@ namespace LocalLibrary
             LTool.Library();
             newPage = 0;
             printedContents = "";
+            int printedRows = 0;
             negativeBalance = 0;
             positiveBalance = 0;
             finalBalance = null;
@@ -767,6 +798,7 @@ namespace LocalLibrary
                             Font font2 = new Font("Courier New", 10, System.Drawing.FontStyle.Regular);
                             Font font3 = new Font("Courier New", 10, System.Drawing.FontStyle.Bold);
                             int position = 260;
+                            int rows = 0;
                             void query()
                             {
                                 for (int x = 0; x < dates.Count; x++)
@@ -779,6 +811,10 @@ namespace LocalLibrary
                                     loader = LTool.Get(open: true, query: "SELECT Date,Paid,Balance FROM Clients WHERE Date BETWEEN '" + LTool.DateTimeSql(new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 0, 0, 1)) + "' AND '" + LTool.DateTimeSql(new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 23, 59, 59)) + "' ORDER BY Date DESC");
                                     while (loader.Read())
                                     {
+                                        if (rows++ < printedRows || e.HasMorePages)
+                                        {
+                                            continue;   // drawn on an earlier page, or this page is full
+                                        }
                                         string z = loader.GetString(2).Replace(Prt.Get_String(key.Currency), "");
                                         decimal k = decimal.Parse(z.Replace(LTool.o, LTool.r));
                                         string b = loader.GetString(1).Replace(Prt.Get_String(key.Currency), "");
@@ -798,6 +834,7 @@ namespace LocalLibrary
                                         position += 20;
                                         e.Graphics.DrawString("----------------------------------------------------------------------------", font2, myBrush, new PointF(20, position));
                                         position += 20;
+                                        printedRows++;
                                         if (position >= 1000)
                                         {
                                             e.HasMorePages = true;
@@ -844,10 +881,13 @@ namespace LocalLibrary
                                 position += 30;
                                 query();
                                 finalBalance = (positiveBalance + negativeBalance).ToString(LTool.QuerencyR);
-                                position += 20;
-                                e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
-                                position += 20;
-                                e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                if (!e.HasMorePages)   // the balances go on the last page
+                                {
+                                    position += 20;
+                                    e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                    position += 20;
+                                    e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                }
                                 position += 30;
                                 foot(ref e);
                             }
@@ -877,6 +917,7 @@ namespace LocalLibrary
             LTool.Library();
             newPage = 0;
             printedContents = "";
+            int printedRows = 0;
             negativeBalance = 0;
             positiveBalance = 0;
             finalBalance = null;
@@ -902,6 +943,7 @@ namespace LocalLibrary
                             Font font2 = new Font("Courier New", 10, System.Drawing.FontStyle.Regular);
                             Font font3 = new Font("Courier New", 10, System.Drawing.FontStyle.Bold);
                             int position = 260;
+                            int rows = 0;
                             void query(DateTime b)
                             {
                                 string command2 = "SELECT Date,Paid,Balance FROM Clients WHERE Date BETWEEN '" + LTool.DateTimeSql(new DateTime(b.Year, b.Month, 1, 0, 0, 0)) + "'";
@@ -911,6 +953,10 @@ namespace LocalLibrary
                                 {
                                     while (loader.Read())
                                     {
+                                        if (rows++ < printedRows || e.HasMorePages)
+                                        {
+                                            continue;   // drawn on an earlier page, or this page is full
+                                        }
                                         string z = loader.GetString(2).Replace(Prt.Get_String(key.Currency), "");
                                         decimal k = decimal.Parse(z.Replace(LTool.o, LTool.r));
                                         string a = loader.GetString(1).Replace(Prt.Get_String(key.Currency), "");
@@ -930,6 +976,7 @@ namespace LocalLibrary
                                         position += 20;
                                         e.Graphics.DrawString("----------------------------------------------------------------------------", font2, myBrush, new PointF(20, position));
                                         position += 20;
+                                        printedRows++;
                                         if (position >= 1000)
                                         {
                                             e.HasMorePages = true;
@@ -971,10 +1018,13 @@ namespace LocalLibrary
                                 e.Graphics.DrawString("Period: " + time, font, myBrush, new PointF(30, position));
                                 position += 30;
                                 query(DateTime.Parse(Tool.monthNumber(time.Substring(0, 1)) + "/" + time.Substring(1)));
-                                position += 20;
-                                e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
-                                position += 20;
-                                e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                if (!e.HasMorePages)   // the balances go on the last page
+                                {
+                                    position += 20;
+                                    e.Graphics.DrawString("Positive balance: " + positiveBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                    position += 20;
+                                    e.Graphics.DrawString("Negative balance: " + negativeBalance.ToString(LTool.QuerencyR), font, myBrush, new PointF(300, position));
+                                }
                                 position += 30;
                                 foot(ref e);
                                 MessageBox.Show(finalBalance);
