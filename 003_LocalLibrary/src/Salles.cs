@@ -3470,6 +3470,7 @@ namespace LocalLibrary
                 dailySales = new string[400];
                 string[] saleInvoices = new string[9999999];
                 int invoicesNumber = 0;
+                string[] saleDays = new string[400];
                 double[] dailyAmount = new double[99999];
                 data = new string[99999];
                 effectiveDays = 0;
@@ -3510,15 +3511,16 @@ namespace LocalLibrary
                                     saleInvoices[invoicesNumber] = reader.GetString(12);
                                     invoicesNumber++;
                                 }
-                                if (reader.StepCount > 0)
+                                if (!saleDays.Contains(reader["SaleDate"].ToString()))
                                 {
+                                    saleDays[effectiveDays] = reader["SaleDate"].ToString();
                                     effectiveDays++;
                                     if (totalPrice > best)
                                     {
                                         best = totalPrice;
                                         data[3] = Tool.StringMonthDate(reader["SaleDate"].ToString());
                                     }
-                                    dailySales[lineNumber] = Tool.StringMonthDate(reader["SaleDate"].ToString()) + "  -Items: " + quantit.ToString(LTool.Quantit) + ";  -Amount: " + totalPrice.ToString(LTool.QuerencyR) + ";  -Invoices: " + invoicesNumber.ToString(LTool.Quantit);
+                                    dailySales[effectiveDays - 1] = Tool.StringMonthDate(reader["SaleDate"].ToString()) + "  -Items: " + quantit.ToString(LTool.Quantit) + ";  -Amount: " + totalPrice.ToString(LTool.QuerencyR) + ";  -Invoices: " + invoicesNumber.ToString(LTool.Quantit);
                                 }
                                 data[0] = (totalQuantit += quantit).ToString(LTool.Quantit);
                                 data[1] = (totalAmount += totalPrice).ToString(LTool.QuerencyR);
