@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -267,9 +268,9 @@ namespace LocalLibrary
                     decimal tmpTotalIncome;
                     tmpTotalIncome = 0;
 
-                    string[] Invoices = new string[99999999]; int pocInv = 0;
-                    string[] Itens = new string[99999999]; int pocItens = 0;
-                    string[] Days = new string[99999999]; int pocDays = 0;
+                    List<string> Invoices = new List<string>(); int pocInv = 0;
+                    List<string> Itens = new List<string>(); int pocItens = 0;
+                    List<string> Days = new List<string>(); int pocDays = 0;
                     foreach (int tmpInvoice in tmpItensList)
                     {
                         if (tmpInvoice <= 0) continue;
@@ -281,17 +282,17 @@ namespace LocalLibrary
 
                             if (!Invoices.Contains(Sale.loader.GetString(12)))
                             {
-                                Invoices[pocInv] = Sale.loader.GetString(12);
+                                Invoices.Add(Sale.loader.GetString(12));
                                 pocInv++;
                             }
                             if (!Itens.Contains(Sale.loader.GetString(3)))
                             {
-                                Itens[pocItens] = Sale.loader.GetString(3);
+                                Itens.Add(Sale.loader.GetString(3));
                                 pocItens++;
                             }
                             if (!Days.Contains(Sale.loader.GetString(9)))
                             {
-                                Days[pocDays] = Sale.loader.GetString(9);
+                                Days.Add(Sale.loader.GetString(9));
                                 pocDays++;
                             }
                         }
@@ -420,9 +421,9 @@ namespace LocalLibrary
                     decimal tmpTotalIncome;
                     tmpTotalIncome = 0;
 
-                    string[] Invoices = new string[99999999]; int pocInv = 0;
-                    string[] Itens = new string[99999999]; int pocItens = 0;
-                    string[] Days = new string[99999999]; int pocDays = 0;
+                    List<string> Invoices = new List<string>(); int pocInv = 0;
+                    List<string> Itens = new List<string>(); int pocItens = 0;
+                    List<string> Days = new List<string>(); int pocDays = 0;
 
                     if (Prt2.Get_String(key.ReportType) == "DailySells") { Sale.LoadByDate(Prt2.Get_String(key.ReportDate)); }
                     if (Prt2.Get_String(key.ReportType) == "MontlySells") { Sale.LoadByMonth(int.Parse(Prt2.Get_String(key.ReportDate))); }
@@ -433,17 +434,17 @@ namespace LocalLibrary
 
                         if (!Invoices.Contains(Sale.loader.GetString(12)))
                         {
-                            Invoices[pocInv] = Sale.loader.GetString(12);
+                            Invoices.Add(Sale.loader.GetString(12));
                             pocInv++;
                         }
                         if (!Itens.Contains(Sale.loader.GetString(3)))
                         {
-                            Itens[pocItens] = Sale.loader.GetString(3);
+                            Itens.Add(Sale.loader.GetString(3));
                             pocItens++;
                         }
                         if (!Days.Contains(Sale.loader.GetString(9)))
                         {
-                            Days[pocDays] = Sale.loader.GetString(9);
+                            Days.Add(Sale.loader.GetString(9));
                             pocDays++;
                         }
                     }
