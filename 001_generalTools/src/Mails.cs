@@ -65,13 +65,13 @@ namespace generalTools
                 htmlTemplate = ReplacePlaceholders(htmlTemplate, replacements);
                 textTemplate = ReplacePlaceholders(textTemplate, replacements);
 
-                SmtpClient smtp = new SmtpClient(smtpHost, smtpPort)
+                using SmtpClient smtp = new SmtpClient(smtpHost, smtpPort)
                 {
                     Credentials = new NetworkCredential(smtpUsername, smtpPassword),
                     EnableSsl = true
                 };
 
-                MailMessage mail = new MailMessage
+                using MailMessage mail = new MailMessage
                 {
                     From = new MailAddress(smtpFrom, smtpSenderName, Encoding.UTF8),
                     Subject = subject,
@@ -205,13 +205,13 @@ namespace generalTools
                 htmlTemplate = ReplacePlaceholders(htmlTemplate, replacements);
                 textTemplate = ReplacePlaceholders(textTemplate, replacements);
 
-                SmtpClient smtp = new SmtpClient(smtpHost, smtpPort)
+                using SmtpClient smtp = new SmtpClient(smtpHost, smtpPort)
                 {
                     Credentials = new NetworkCredential(smtpUsername, smtpPassword),
                     EnableSsl = true
                 };
 
-                MailMessage mail = new MailMessage
+                using MailMessage mail = new MailMessage
                 {
                     From = new MailAddress(smtpFrom, smtpSenderName, Encoding.UTF8),
                     Subject = subject

@@ -329,13 +329,13 @@ namespace LocalLibrary
                 string plainTextBody = File.ReadAllText("templates\\pt\\mail-templates-2\\UserProforma.txt");
                 string htmlBody = File.ReadAllText("templates\\pt\\mail-templates-1\\UserProforma.html");
 
-                var smtpClient = new SmtpClient(smtpHost, smtpPort)
+                using var smtpClient = new SmtpClient(smtpHost, smtpPort)
                 {
                     Credentials = new NetworkCredential(smtpUsername, smtpPassword),
                     EnableSsl = true // Use SSL/TLS for secure connection
                 };
 
-                MailMessage mailMessage = new MailMessage
+                using MailMessage mailMessage = new MailMessage
                 {
                     From = new MailAddress(smtpFrom, system.PosWare.ToString(), System.Text.Encoding.UTF8),  // specify sender and display name in header of recieved email
                     Subject = subject
