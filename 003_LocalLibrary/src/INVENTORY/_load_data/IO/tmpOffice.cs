@@ -1081,9 +1081,9 @@ namespace LocalLibrary
                     para2.Range.Text = "MONTHLY SALES REPORT FROM " + Prt2.Get_String(key.ReportDate) + " " + Tool.Year();
                 }
                 decimal SoldHundred = 0;
-                string[] Invoices = new string[99999999];
-                string[] items = new string[99999999];
-                string[] dates = new string[99999999];
+                List<string> Invoices = new List<string>();
+                List<string> items = new List<string>();
+                List<string> dates = new List<string>();
                 int totalInvoices = 0;
                 int totalItems = 0;
                 int totalDays = 0;
@@ -1096,17 +1096,17 @@ namespace LocalLibrary
                     ProdQnt += Sale.loader.GetInt32(6);
                     if (!Invoices.Contains(Sale.loader.GetString(12)))
                     {
-                        Invoices[totalInvoices] = Sale.loader.GetString(12);
+                        Invoices.Add(Sale.loader.GetString(12));
                         totalInvoices++;
                     }
                     if (!items.Contains(Sale.loader.GetString(3)))
                     {
-                        items[totalItems] = Sale.loader.GetString(3);
+                        items.Add(Sale.loader.GetString(3));
                         totalItems++;
                     }
                     if (!dates.Contains(Sale.loader.GetString(9)))
                     {
-                        dates[totalDays] = Sale.loader.GetString(9);
+                        dates.Add(Sale.loader.GetString(9));
                         totalDays++;
                     }
                 }
