@@ -40,13 +40,15 @@ namespace LocalLibrary
             cc = Tool.WordsSplit(Prt.Get_String("AutoReportSenderMailCC"), ';');
             bcc = Tool.WordsSplit(Prt.Get_String("AutoReportSenderMailBcc"), ';');
             recipientName = Prt.Get_String("CompanyName");
+            smtpUsername = Prt2.Get_String("AutoReportSmtpUsername");
+            smtpPassword = Prt2.Get_String("AutoReportSmtpPassword");
         }
 
         // Your SMTP server settings
         private string smtpHost = "smtp.ipage.com";
         private int smtpPort = 587;
-        private string smtpUsername = new generalTools.Properts().Get_String("AutoReportSmtpUsername");
-        private string smtpPassword = new generalTools.Properts().Get_String("AutoReportSmtpPassword");
+        private string smtpUsername;
+        private string smtpPassword;
         private string smtpFrom = "reports@sender.example";
 
         //CORE //CORE //CORE

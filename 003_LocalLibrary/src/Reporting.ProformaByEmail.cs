@@ -25,8 +25,8 @@ namespace LocalLibrary
 
         string smtpHost = "smtp.ipage.com";
         int smtpPort = 587;
-        string smtpUsername = new Properts().Get_String("SmtpUsername");
-        string smtpPassword = new Properts().Get_String("SmtpPassword");
+        string smtpUsername => Prt2.Get_String("SmtpUsername");
+        string smtpPassword => Prt2.Get_String("SmtpPassword");
         string smtpFrom = "sender@mailer.example"; //Sender email
 
         int tmpbarCodeSize = 0;
